@@ -1,0 +1,11 @@
+using UnityEngine;
+using AOT;
+
+public class ChangePlayerNameShow : MonoBehaviour {
+	
+	public GameObject ChangePlayerNamePanel;
+	void OnClick ()
+	{
+		ChangePlayerNamePanel.SetActive(true);
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CullByFarPlane : Photon.MonoBehaviour {
+	
+    void Start () 
+    {
+    }
+	
+	void Update () 
+	{
+    }
+}
