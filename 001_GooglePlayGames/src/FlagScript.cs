@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// A flag a unit can carry.
+/// </summary>
+public class FlagScript : MonoBehaviour {
+}

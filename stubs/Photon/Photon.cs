@@ -1,0 +1,206 @@
+// Stand-in for the multiplayer client and its cloud (a game's server, not rebuilt): one client in
+// one process, as the client's offline mode runs, with the members the game's scripts use.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ExitGames.Client.Photon
+{
+	/// <summary>The client's property table: a missing key reads as null.</summary>
+	public class Hashtable : Dictionary<object, object>
+	{
+		public new object this[object key]
+		{
+			get { object value; return TryGetValue(key, out value) ? value : null; }
+			set { base[key] = value; }
+		}
+	}
+}
+
+namespace Photon
+{
+	/// <summary>A script with a network view on its object.</summary>
+	public class MonoBehaviour : UnityEngine.MonoBehaviour
+	{
+		public PhotonView photonView { get { return GetComponent<PhotonView>(); } }
+	}
+}
+
+public enum PhotonTargets
+{
+	All,
+	AllBuffered
+}
+
+public enum DisconnectCause
+{
+	ExceptionOnConnect,
+	SecurityExceptionOnConnect,
+	TimeoutDisconnect,
+	InternalReceiveException,
+	DisconnectByServer,
+	DisconnectByServerLogic,
+	DisconnectByServerUserLimit,
+	Exception,
+	InvalidRegion,
+	MaxCcuReached,
+	InvalidAuthentication
+}
+
+public class RoomOptions
+{
+	public bool isVisible = true;
+	public bool isOpen = true;
+	public int maxPlayers;
+	public bool cleanupCacheOnLeave = true;
+}
+
+public class TypedLobby
+{
+	public static readonly TypedLobby Default = new TypedLobby();
+}
+
+public class Room
+{
+	public string name { get; internal set; }
+}
+
+public class PhotonPlayer
+{
+	public int ID { get; internal set; }
+	public string name = string.Empty;
+	public ExitGames.Client.Photon.Hashtable customProperties { get; private set; } = new ExitGames.Client.Photon.Hashtable();
+
+	public PhotonPlayer(int id) { ID = id; }
+
+	public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
+
+	/// <summary>Merges the properties into this player's; a null value removes its key.</summary>
+	public void SetCustomProperties(ExitGames.Client.Photon.Hashtable propertiesToSet)
+	{
+		foreach (KeyValuePair<object, object> p in propertiesToSet)
+		{
+			if (p.Value == null) customProperties.Remove(p.Key);
+			else customProperties[p.Key] = p.Value;
+		}
+	}
+
+	/// <summary>The player in the room with that ID, or null.</summary>
+	public static PhotonPlayer Find(int ID)
+	{
+		foreach (PhotonPlayer p in PhotonNetwork.playerList)
+			if (p.ID == ID) return p;
+		return null;
+	}
+}
+
+/// <summary>The values a view writes, read back in the same order.</summary>
+public class PhotonStream
+{
+	readonly Queue<object> data;
+
+	public PhotonStream(bool write, object[] incoming)
+	{
+		isWriting = write;
+		data = new Queue<object>(incoming ?? new object[0]);
+	}
+
+	public bool isWriting { get; private set; }
+
+	public void SendNext(object obj) { data.Enqueue(obj); }
+	public object ReceiveNext() { return data.Dequeue(); }
+}
+
+public struct PhotonMessageInfo
+{
+	public double timestamp;
+}
+
+public class PhotonView : Photon.MonoBehaviour
+{
+	public int viewID;
+	public int ownerId;
+	public int instantiationId;
+
+	/// <summary>A view that belongs to the level rather than to a player.</summary>
+	public bool isSceneView { get { return ownerId == 0; } }
+
+	/// <summary>The owning player, or null for a scene view.</summary>
+	public PhotonPlayer owner { get { return PhotonPlayer.Find(ownerId); } }
+
+	/// <summary>True when the local player owns the view, or for a scene view on the master client.</summary>
+	public bool isMine
+	{
+		get { return ownerId == PhotonNetwork.player.ID || (isSceneView && PhotonNetwork.player.isMasterClient); }
+	}
+
+	// Declared only: remote calls come with the stand-in's views.
+	public void RPC(string methodName, PhotonTargets target, params object[] parameters) { throw new NotImplementedException(); }
+
+	// Declared only: remote calls come with the stand-in's views.
+	public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters) { throw new NotImplementedException(); }
+
+	/// <summary>The view with that ID on an active object, or null.</summary>
+	public static PhotonView Find(int viewID)
+	{
+		foreach (PhotonView view in UnityEngine.Object.FindObjectsOfType<PhotonView>())
+			if (view.viewID == viewID) return view;
+		return null;
+	}
+}
+
+public static class PhotonExtensions
+{
+	public static PhotonView GetPhotonView(this GameObject go) { return go.GetComponent<PhotonView>(); }
+}
+
+public static class PhotonNetwork
+{
+	static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+	public static bool autoJoinLobby = true;
+	public static bool isMessageQueueRunning = true;
+	public static int sendRate = 20;
+	public static int sendRateOnSerialize = 10;
+	public static int MaxResendsBeforeDisconnect = 5;
+
+	/// <summary>The local player; it is the master client while it is alone in a room.</summary>
+	public static PhotonPlayer player { get; private set; } = new PhotonPlayer(1);
+	public static PhotonPlayer masterClient { get { return room == null ? null : player; } }
+	public static PhotonPlayer[] playerList { get { return room == null ? new PhotonPlayer[0] : new[] { player }; } }
+	public static Room room { get; private set; }
+	public static bool connected { get; private set; }
+
+	/// <summary>The server time in seconds.</summary>
+	public static double time { get { return clock.Elapsed.TotalSeconds; } }
+
+	// Declared only: the connection and its callbacks come with the stand-in's rooms.
+	public static bool ConnectUsingSettings(string gameVersion) { throw new NotImplementedException(); }
+
+	// Declared only: the connection and its callbacks come with the stand-in's rooms.
+	public static void Disconnect() { throw new NotImplementedException(); }
+
+	// Declared only: the connection and its callbacks come with the stand-in's rooms.
+	public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) { throw new NotImplementedException(); }
+
+	// Declared only: the connection and its callbacks come with the stand-in's rooms.
+	public static bool LeaveRoom() { throw new NotImplementedException(); }
+
+	// Declared only: levels load in the engine's player loop.
+	public static void LoadLevel(string levelName) { throw new NotImplementedException(); }
+
+	// Declared only: network objects come with the stand-in's views.
+	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group) { throw new NotImplementedException(); }
+
+	// Declared only: network objects come with the stand-in's views.
+	public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data) { throw new NotImplementedException(); }
+
+	// Declared only: network objects come with the stand-in's views.
+	public static void Destroy(GameObject targetGo) { throw new NotImplementedException(); }
+
+	// Declared only: network objects come with the stand-in's views.
+	public static void Destroy(PhotonView targetView) { throw new NotImplementedException(); }
+
+	// Declared only: remote calls come with the stand-in's views.
+	public static void RemoveRPCs(PhotonView targetPhotonView) { throw new NotImplementedException(); }
+}

@@ -1,0 +1,34 @@
+// Stand-ins for the engine maker's sample scripts (standard assets): the planar reflection, the
+// water base and the character shadow. Nothing is rendered: each records what the game's scripts
+// hand it.
+using UnityEngine;
+
+public class PlanarReflection : MonoBehaviour
+{
+	public Transform LastTile;
+	public Camera LastCamera;
+
+	public void WaterTileBeingRendered(Transform tr, Camera currentCam)
+	{
+		LastTile = tr;
+		LastCamera = currentCam;
+	}
+}
+
+public class WaterBase : MonoBehaviour
+{
+	public Transform LastTile;
+	public Camera LastCamera;
+
+	public void WaterTileBeingRendered(Transform tr, Camera currentCam)
+	{
+		LastTile = tr;
+		LastCamera = currentCam;
+	}
+}
+
+/// <summary>Casts its target's shadow; here it only keeps the target.</summary>
+public class CharacterShadow : MonoBehaviour
+{
+	public GameObject target;
+}
