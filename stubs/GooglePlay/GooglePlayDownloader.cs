@@ -1,5 +1,5 @@
 // Stand-in for the expansion-file downloader plug-in (a device service): the device's storage is
-// the folder that OBB_FOLDER names (by default obb/ under the working folder). The main expansion
+// the folder that OBB_FOLDER names (by default GameStandIn/obb in the user's local data folder). The main expansion
 // file is any main.*.obb there; FetchOBB puts a blank one there, as the device's download would.
 using System;
 using System.IO;
@@ -9,7 +9,9 @@ public static class GooglePlayDownloader
 	public static string GetExpansionFilePath()
 	{
 		string folder = Environment.GetEnvironmentVariable("OBB_FOLDER");
-		return Path.GetFullPath(string.IsNullOrEmpty(folder) ? "obb" : folder);
+		if (string.IsNullOrEmpty(folder))
+			folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameStandIn", "obb");
+		return Path.GetFullPath(folder);
 	}
 
 	/// <summary>The main expansion file in the folder, or null when there is none.</summary>

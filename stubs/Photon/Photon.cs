@@ -186,8 +186,8 @@ public static class PhotonNetwork
 	// Declared only: the connection and its callbacks come with the stand-in's rooms.
 	public static bool LeaveRoom() { throw new NotImplementedException(); }
 
-	// Declared only: levels load in the engine's player loop.
-	public static void LoadLevel(string levelName) { throw new NotImplementedException(); }
+	/// <summary>Loads the level as the engine does, for this one client.</summary>
+	public static void LoadLevel(string levelName) { Application.LoadLevel(levelName); }
 
 	// Declared only: network objects come with the stand-in's views.
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group) { throw new NotImplementedException(); }

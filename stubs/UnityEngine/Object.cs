@@ -33,14 +33,16 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		// Declared only: cloning a hierarchy comes with the engine's player loop.
-		public static Object Instantiate(Object original) { throw new NotImplementedException(); }
+		/// <summary>A copy of the object with its children and components, its inner references pointing into the copy.</summary>
+		public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
 
-		// Declared only: cloning a hierarchy comes with the engine's player loop.
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { throw new NotImplementedException(); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			return Cloner.Clone(original, t => { t.position = position; t.rotation = rotation; });
+		}
 
-		// Declared only: end-of-frame destruction comes with the engine's player loop.
-		public static void Destroy(Object obj) { throw new NotImplementedException(); }
+		/// <summary>Destroys the object at the end of the frame; from then on it compares equal to null.</summary>
+		public static void Destroy(Object obj) { PlayerLoop.destroyQueue.Add(obj); }
 
 		/// <summary>Destroys at once: a GameObject with its children and components, or one component.</summary>
 		public static void DestroyImmediate(Object obj)
@@ -81,6 +83,8 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		readonly Transform transformComponent;
 		bool active = true;
+		/// <summary>A prefab: kept out of the scene, never active, only copied.</summary>
+		internal bool isAsset;
 
 		public string tag = "Untagged";
 		public int layer;
@@ -103,31 +107,41 @@ namespace UnityEngine
 
 		public bool activeInHierarchy
 		{
-			get { return active && !destroyed && (transformComponent.parent == null || transformComponent.parent.gameObject.activeInHierarchy); }
+			get { return active && !destroyed && !isAsset && (transformComponent.parent == null || transformComponent.parent.gameObject.activeInHierarchy); }
 		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
-		/// <summary>Turns the object on or off, sending OnEnable or OnDisable to the behaviours that change with it.</summary>
+		/// <summary>Turns the object on or off, sending Awake, OnEnable or OnDisable to the behaviours that change with it.</summary>
 		public void SetActive(bool value)
 		{
 			if (value == active) return;
 			List<Behaviour> before = ActiveBehaviours();
 			active = value;
-			List<Behaviour> after = ActiveBehaviours();
-			foreach (Behaviour b in after)
-				if (!before.Contains(b)) b.Activated();
+			foreach (Component c in AllComponents(false))
+			{
+				if (!c.awake) c.Wake();
+				else if (c is Behaviour && ((Behaviour)c).enabled && !before.Contains((Behaviour)c)) ((Behaviour)c).Activated();
+			}
 			foreach (Behaviour b in before)
-				if (!after.Contains(b)) b.Deactivated();
+				if (!b.gameObject.activeInHierarchy) b.Deactivated();
 		}
 
 		List<Behaviour> ActiveBehaviours()
 		{
 			List<Behaviour> list = new List<Behaviour>();
-			foreach (Transform t in transformComponent.GetComponentsInChildren<Transform>(false))
-				foreach (Component c in t.gameObject.components)
-					if (c is Behaviour && ((Behaviour)c).enabled) list.Add((Behaviour)c);
+			foreach (Component c in AllComponents(false))
+				if (c is Behaviour && ((Behaviour)c).enabled) list.Add((Behaviour)c);
+			return list;
+		}
+
+		/// <summary>The components of this object and of those below it, the inactive ones only when asked.</summary>
+		internal List<Component> AllComponents(bool includeInactive)
+		{
+			List<Component> list = new List<Component>();
+			foreach (Transform t in transformComponent.GetComponentsInChildren<Transform>(includeInactive))
+				list.AddRange(t.gameObject.components);
 			return list;
 		}
 
@@ -149,8 +163,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.owner = this;
 			components.Add(c);
-			if (activeInHierarchy && c is MonoBehaviour) Messages.Invoke(c, "Awake");
-			if (activeInHierarchy && c is Behaviour && ((Behaviour)c).enabled) ((Behaviour)c).Activated();
+			if (activeInHierarchy) c.Wake();
 			return c;
 		}
 
@@ -159,6 +172,7 @@ namespace UnityEngine
 			if (c is Behaviour && ((Behaviour)c).enabled && activeInHierarchy) ((Behaviour)c).Deactivated();
 			components.Remove(c);
 			c.destroyed = true;
+			if (c is MonoBehaviour) Messages.Invoke(c, "OnDestroy");
 		}
 
 		internal void DestroyNow()
@@ -168,7 +182,11 @@ namespace UnityEngine
 				foreach (Behaviour b in ActiveBehaviours()) b.Deactivated();
 			foreach (Transform child in transformComponent.children.ToArray()) child.gameObject.DestroyNow();
 			if (transformComponent.parent != null) transformComponent.parent.children.Remove(transformComponent);
-			foreach (Component c in components) c.destroyed = true;
+			foreach (Component c in components)
+			{
+				c.destroyed = true;
+				if (c is MonoBehaviour) Messages.Invoke(c, "OnDestroy");
+			}
 			destroyed = true;
 			all.Remove(this);
 		}
@@ -207,6 +225,16 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject owner;
+		internal bool awake;
+
+		/// <summary>Sends Awake, and OnEnable to an enabled behaviour, the first time the object is active.</summary>
+		internal void Wake()
+		{
+			if (awake) return;
+			awake = true;
+			if (this is MonoBehaviour) Messages.Invoke(this, "Awake");
+			if (this is Behaviour && ((Behaviour)this).enabled) ((Behaviour)this).Activated();
+		}
 
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
@@ -226,7 +254,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool isEnabled = true;
+		internal bool isEnabled = true;
 
 		/// <summary>Turning it on or off sends OnEnable or OnDisable while the object is active.</summary>
 		public bool enabled
@@ -247,18 +275,31 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		// Declared only: coroutines run in the engine's player loop.
-		public Coroutine StartCoroutine(IEnumerator routine) { throw new NotImplementedException(); }
+		internal bool started;
 
-		// Declared only: coroutines run in the engine's player loop.
-		public Coroutine StartCoroutine(string methodName) { throw new NotImplementedException(); }
+		/// <summary>Runs the routine up to its first yield now, and on from there in the frames that follow.</summary>
+		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine, null); }
 
-		// Declared only: coroutines run in the engine's player loop.
-		public void StopCoroutine(string methodName) { throw new NotImplementedException(); }
+		/// <summary>Starts the named method of this script as a coroutine.</summary>
+		public Coroutine StartCoroutine(string methodName)
+		{
+			MethodInfo method = Messages.Find(GetType(), methodName);
+			return PlayerLoop.StartCoroutine(this, (IEnumerator)method.Invoke(this, null), methodName);
+		}
+
+		/// <summary>Stops the coroutines of this script that were started by that name.</summary>
+		public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, methodName); }
 	}
 
+	/// <summary>A running routine; yielding it waits until it ends.</summary>
 	public sealed class Coroutine
 	{
+		internal MonoBehaviour owner;
+		internal string name;
+		internal readonly Stack<IEnumerator> routines = new Stack<IEnumerator>();
+		internal object wait;
+		internal float resumeAt;
+		internal bool done;
 	}
 
 	public enum SendMessageOptions
@@ -285,20 +326,20 @@ namespace UnityEngine
 			return method;
 		}
 
-		/// <summary>Calls the method if the component has it; true when it did.</summary>
+		/// <summary>Calls the method if the component has it; true when it did. An exception is logged, and the game goes on, as in the engine.</summary>
 		internal static bool Invoke(Component target, string name, object value = null)
 		{
 			MethodInfo method = Find(target.GetType(), name);
 			if (method == null) return false;
-			object result;
 			try
 			{
-				result = method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { value });
+				object result = method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { value });
+				// A message method that yields, such as Start, runs as a coroutine.
+				if (result is IEnumerator) PlayerLoop.StartCoroutine((MonoBehaviour)target, (IEnumerator)result, name);
 			}
 			catch (TargetInvocationException e)
 			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-				throw;
+				Debug.LogException(e.InnerException);
 			}
 			return true;
 		}

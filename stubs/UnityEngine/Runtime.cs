@@ -60,12 +60,26 @@ namespace UnityEngine
 
 		/// <summary>Ends a frame: keys pressed before it are no longer pressed down.</summary>
 		internal static void EndFrame() { down.Clear(); }
+
+		internal static void Clear()
+		{
+			axes.Clear();
+			held.Clear();
+			down.Clear();
+		}
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.Error.WriteLine(message); }
+
+		/// <summary>Prints the exception and keeps it in PlayerLoop.Exceptions for the host.</summary>
+		public static void LogException(Exception exception)
+		{
+			PlayerLoop.Exceptions.Add(exception);
+			Console.Error.WriteLine(exception);
+		}
 	}
 
 	public enum ThreadPriority
@@ -101,18 +115,20 @@ namespace UnityEngine
 			}
 		}
 
-		// Declared only: levels load in the engine's player loop.
-		public static void LoadLevel(string name) { throw new NotImplementedException(); }
+		/// <summary>Loads the level at the end of the frame: its builder's objects replace the scene's.</summary>
+		public static void LoadLevel(string name) { PlayerLoop.RequestLevel(name); }
 
-		// Declared only: levels load in the engine's player loop.
-		public static AsyncOperation LoadLevelAsync(string levelName) { throw new NotImplementedException(); }
+		/// <summary>Loads the level in the background; the operation's progress rises over the next frames.</summary>
+		public static AsyncOperation LoadLevelAsync(string levelName) { return PlayerLoop.RequestLevelAsync(levelName); }
 
-		// Declared only: quitting is handled by the engine's player loop.
-		public static void Quit() { throw new NotImplementedException(); }
+		/// <summary>Sends OnApplicationQuit, and the host stops stepping frames.</summary>
+		public static void Quit() { PlayerLoop.Quit(); }
 	}
 
 	public class AsyncOperation
 	{
+		internal string levelName;
+
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 	}
@@ -233,24 +249,73 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(CultureInfo.InvariantCulture)); }
 	}
 
+	/// <summary>
+	/// A web request over real HTTP. GAME_SERVER_URL, when set (say http://127.0.0.1:5080), takes the
+	/// place of the scheme, host and port written in every http URL, so requests reach this machine.
+	/// </summary>
 	public class WWW
 	{
+		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
+
 		public ThreadPriority threadPriority = ThreadPriority.Normal;
+		volatile bool done;
 
-		// Declared only: the request over HTTP comes with the engine's player loop.
-		public WWW(string url) { throw new NotImplementedException(); }
+		public WWW(string url) : this(url, null) { }
 
-		// Declared only: the request over HTTP comes with the engine's player loop.
-		public WWW(string url, WWWForm form) { throw new NotImplementedException(); }
+		/// <summary>Posts the form, or gets the URL when there is no form; the answer comes in while frames go on.</summary>
+		public WWW(string url, WWWForm form)
+		{
+			this.url = Redirect(url);
+			System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage> request = form == null
+				? client.GetAsync(this.url)
+				: client.PostAsync(this.url, new System.Net.Http.FormUrlEncodedContent(form.fields));
+			request.ContinueWith(t =>
+			{
+				try
+				{
+					System.Net.Http.HttpResponseMessage response = t.Result;
+					text = response.Content.ReadAsStringAsync().Result;
+					if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+				}
+				catch (Exception e)
+				{
+					error = (e.InnerException ?? e).Message;
+					text = string.Empty;
+				}
+				done = true;
+			});
+		}
 
-		public string error { get; internal set; }
-		public string text { get; internal set; }
-		public bool isDone { get; internal set; }
+		WWW(string url, string text, string error)
+		{
+			this.url = url;
+			this.text = text;
+			this.error = error;
+			done = true;
+		}
+
+		static string Redirect(string url)
+		{
+			string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			Uri uri;
+			if (string.IsNullOrEmpty(server) || !Uri.TryCreate(url, UriKind.Absolute, out uri) || (uri.Scheme != "http" && uri.Scheme != "https")) return url;
+			return server.TrimEnd('/') + uri.PathAndQuery;
+		}
+
+		public string url { get; private set; }
+		public string error { get; private set; }
+		public string text { get; private set; }
+		public bool isDone { get { return done; } }
 
 		/// <summary>Escapes a string for a URL or form: spaces become '+', other reserved characters %XX.</summary>
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
 
-		// Declared only: loading from a file URL comes with the engine's player loop.
-		public static WWW LoadFromCacheOrDownload(string url, int version) { throw new NotImplementedException(); }
+		/// <summary>Reads a file:// URL at once; other URLs are requested as usual.</summary>
+		public static WWW LoadFromCacheOrDownload(string url, int version)
+		{
+			if (!url.StartsWith("file://")) return new WWW(url);
+			string path = url.Substring("file://".Length);
+			return File.Exists(path) ? new WWW(url, string.Empty, null) : new WWW(url, string.Empty, "Couldn't open file " + path);
+		}
 	}
 }

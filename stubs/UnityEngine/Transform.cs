@@ -40,6 +40,14 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Sets the parent and leaves the local values as they are.</summary>
+		internal void SetParentRaw(Transform value)
+		{
+			if (parentTransform != null) parentTransform.children.Remove(this);
+			parentTransform = value;
+			if (value != null) value.children.Add(this);
+		}
+
 		static float Divide(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		public Vector3 lossyScale

@@ -1,0 +1,93 @@
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+public class LoaderTests
+{
+	[Fact]
+	public void ProfileLoadsIntoGlobalScriptAndTheMainMenuIsRequested()
+	{
+		Host.Fresh();
+		using (GameServer.Server server = Host.Server())
+		{
+			SimpleLoader loader = LoaderScene.Build();
+			Assert.True(Host.StepUntil(() => PlayerLoop.RequestedLevel == "MainMenuNew"));
+
+			Assert.Equal(1, GlobalScript.UserID);
+			Assert.Equal("Player1", GlobalScript.UserName);
+			Assert.Equal(25000, GlobalScript.SilverCoins);
+			Assert.Equal(5, GlobalScript.HeliConfig.Count);
+			Assert.Equal(GlobalScript.GlobalState.Buyed, GlobalScript.HeliConfig[0].State);
+			Assert.Equal(GlobalScript.GlobalState.Rented, GlobalScript.HeliConfig[1].State);
+			Assert.Equal(24, GlobalScript.HeliConfig[1].RentValid);
+			Assert.Equal(2, GlobalScript.HeliConfig[3].DepencModel);
+			Assert.Equal(50, GlobalScript.HeliConfig[3].Price2);
+			Assert.Equal(GlobalScript.GlobalState.Hidden, GlobalScript.HeliConfig[4].GlobalState);
+			Assert.Equal(Localize.Locales["instant respawn"], GlobalScript.HeliConfig[2].Upgrade2LocalLabelName);
+			Assert.Equal("Player1", PhotonNetwork.player.name);
+			Assert.Equal((byte)255, PhotonNetwork.player.customProperties["Team"]);
+			Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+			Assert.Empty(PlayerLoop.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void WithoutTheExpansionFileItIsFetchedFirst()
+	{
+		Host.Fresh();
+		System.Environment.SetEnvironmentVariable("OBB_FOLDER", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")));
+		using (GameServer.Server server = Host.Server())
+		{
+			LoaderScene.Build();
+			Assert.True(Host.StepUntil(() => PlayerLoop.RequestedLevel == "MainMenuNew"));
+			Assert.NotNull(GooglePlayDownloader.GetMainOBBPath(GooglePlayDownloader.GetExpansionFilePath()));
+		}
+	}
+
+	[Fact]
+	public void AServerThatDoesNotAnswerLeavesTheErrorWithRepeatAndExit()
+	{
+		// Refused: nothing listens on the port.
+		Host.Fresh();
+		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + Host.FreePort());
+		SimpleLoader loader = LoaderScene.Build();
+		Assert.True(Host.StepUntil(() => loader.RepeatButton.activeSelf));
+		AssertError(loader);
+
+		// Silent: the connection is taken but no answer comes, so the loader's time-out ends the wait.
+		Host.Fresh();
+		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+		silent.Start();
+		System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
+		loader = LoaderScene.Build();
+		Host.StepUntil(() => false, 200, 0.05f);
+		Assert.False(loader.RepeatButton.activeSelf);
+		Assert.True(Host.StepUntil(() => loader.RepeatButton.activeSelf, 200, 0.05f));
+		AssertError(loader);
+		silent.Stop();
+	}
+
+	static void AssertError(SimpleLoader loader)
+	{
+		Assert.True(loader.ExitButton.activeSelf);
+		Assert.False(loader.ProgressRotor.activeSelf);
+		Assert.Equal(Localize.Locales["ErrorLoadingGameProfileHavingProblemsConnectingToInternet"], loader.Status.text);
+		Assert.Null(PlayerLoop.RequestedLevel);
+	}
+
+	[Fact]
+	public void ANewerServerVersionShowsTheUpdatePromptAndLoadsNoMenu()
+	{
+		Host.Fresh();
+		using (GameServer.Server server = Host.Server(GlobalScript.CurVer + 1))
+		{
+			SimpleLoader loader = LoaderScene.Build();
+			Assert.True(Host.StepUntil(() => loader.UpdateGame.activeSelf));
+			Host.StepUntil(() => false, 10);
+			Assert.Equal(Localize.Locales["YourVersionOfTheGameIsOutdatedTryToUpdateTheGame"], loader.Status.text);
+			Assert.Null(PlayerLoop.RequestedLevel);
+			Assert.Null(GlobalScript.HeliConfig);
+		}
+	}
+}
