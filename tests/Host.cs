@@ -7,6 +7,12 @@ using UnityEngine;
 /// <summary>What the tests share: a fresh engine and settings, the game server stand-in on a free port, and stepping frames.</summary>
 static class Host
 {
+	static Host()
+	{
+		// The tests step frames on a pool thread while the requests' answers need pool threads too.
+		System.Threading.ThreadPool.SetMinThreads(16, 16);
+	}
+
 	/// <summary>Clears the scene and the saved settings, and points the saved settings and the expansion folder at a new temporary folder that holds the main expansion file.</summary>
 	public static void Fresh()
 	{
@@ -17,8 +23,44 @@ static class Host
 		Environment.SetEnvironmentVariable("OBB_FOLDER", folder);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(folder, "prefs.json"));
 		PlayerPrefs.DeleteAll();
+		PhotonNetwork.Reset();
 		GlobalScript.HeliConfig = null;
+		GlobalScript.LocalPrefabName = null;
+		GlobalScript.LastRoomName = string.Empty;
+		GooglePlayGames.PlayGamesPlatform.Instance.Reports.Clear();
 	}
+
+	/// <summary>Runs the loader scene against the server stand-in until the main menu (an empty level here) is loaded.</summary>
+	public static void LoadProfile()
+	{
+		PlayerLoop.RegisterLevel("SimpleLoader", () => LoaderScene.Build());
+		LoaderScene.Build();
+		if (!StepUntil(() => PlayerLoop.LoadedLevel == "MainMenuNew")) throw new InvalidOperationException("no profile: " + UnityEngine.Object.FindObjectOfType<SimpleLoader>().Status.text + " " + string.Join(";", PlayerLoop.Exceptions));
+	}
+
+	/// <summary>Steps until a script's reload of the loader has loaded the profile again.</summary>
+	public static bool ProfileReloaded()
+	{
+		return StepUntil(() => PlayerLoop.LoadedLevel == "SimpleLoader") && StepUntil(() => PlayerLoop.LoadedLevel == "MainMenuNew");
+	}
+
+	/// <summary>A new object with the component.</summary>
+	public static T Add<T>(string name, bool active = true) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(active);
+		return go.AddComponent<T>();
+	}
+
+	public static GameObject Go(string name, bool active = true)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(active);
+		return go;
+	}
+
+	/// <summary>A click, as the UI library sends it.</summary>
+	public static void Click(Component target) { target.SendMessage("OnClick"); }
 
 	public static int FreePort()
 	{

@@ -91,8 +91,28 @@ public static class GlobalScript {
 		public long UniUpgrade4State;
 	}
 
-	// Declared only: what a loaded profile starts is written with the menus.
+	/// <summary>
+	/// Called once a profile is loaded: the model chosen before stays chosen while it is bought or
+	/// its rent runs; otherwise the first such model of the hangar is chosen.
+	/// </summary>
 	public static void ProfileLoaded () {
+		foreach (KeyValuePair<long, HeliConfigUnit> model in HeliConfig) {
+			if (model.Value.PrefabName == LocalPrefabName && Usable(model.Value)) {
+				InHangarModelID = (int)model.Key;
+				return;
+			}
+		}
+		foreach (KeyValuePair<long, HeliConfigUnit> model in HeliConfig) {
+			if (Usable(model.Value)) {
+				InHangarModelID = (int)model.Key;
+				LocalPrefabName = model.Value.PrefabName;
+				return;
+			}
+		}
+	}
+
+	static bool Usable (HeliConfigUnit model) {
+		return model.GlobalState != GlobalState.Hidden && (model.State == GlobalState.Buyed || (model.State == GlobalState.Rented && model.RentValid >= 0));
 	}
 
 	/// <summary>One player's row of the end-of-round results.</summary>

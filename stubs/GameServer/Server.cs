@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 
 namespace GameServer
 {
@@ -13,7 +12,6 @@ namespace GameServer
 	{
 		readonly HttpListener listener = new HttpListener();
 		readonly Dictionary<string, Func<Dictionary<string, string>, string>> endpoints;
-		Thread loop;
 
 		public Store Store { get; private set; }
 		public int Port { get; private set; }
@@ -29,24 +27,32 @@ namespace GameServer
 			endpoints = new Dictionary<string, Func<Dictionary<string, string>, string>>(StringComparer.OrdinalIgnoreCase)
 			{
 				{ "GetUserProfileInfov3.aspx", Store.GetUserProfileInfo },
+				{ "GetProfileInfo.aspx", Store.GetProfileInfo },
+				{ "ChangeUserName.aspx", Store.ChangeUserName },
+				{ "BuyModel2.aspx", Store.BuyModel },
+				{ "ChangeCoins.aspx", Store.ChangeCoins },
+				{ "BuyPremium.aspx", Store.BuyPremium },
+				{ "AddGoldCoinsAndroid.aspx", Store.AddGoldCoins },
+				{ "CreateSession.aspx", Store.CreateSession },
+				{ "GetSessionState.aspx", Store.GetSessionState },
+				{ "DeleteSession.aspx", Store.DeleteSession },
 			};
 		}
 
 		public void Start()
 		{
 			listener.Start();
-			loop = new Thread(Serve) { IsBackground = true };
-			loop.Start();
+			Serve();
 		}
 
-		void Serve()
+		async void Serve()
 		{
 			while (listener.IsListening)
 			{
 				HttpListenerContext context;
 				try
 				{
-					context = listener.GetContext();
+					context = await listener.GetContextAsync();
 				}
 				catch (Exception)
 				{
@@ -56,13 +62,30 @@ namespace GameServer
 			}
 		}
 
-		void Answer(HttpListenerContext context)
+		/// <summary>Answers one request; a client that goes away before the answer is let go.</summary>
+		async void Answer(HttpListenerContext context)
 		{
-			string endpoint = Path.GetFileName(context.Request.Url.AbsolutePath);
-			string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-			Dictionary<string, string> form = ParseForm(body);
-			string answer;
-			int status = 200;
+			try
+			{
+				string endpoint = Path.GetFileName(context.Request.Url.AbsolutePath);
+				string body = await new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEndAsync();
+				int status;
+				string answer = Handle(endpoint, body, out status);
+				byte[] bytes = Encoding.UTF8.GetBytes(answer);
+				context.Response.StatusCode = status;
+				context.Response.ContentType = "text/plain; charset=utf-8";
+				context.Response.ContentLength64 = bytes.Length;
+				await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+			catch (Exception e) when (e is HttpListenerException || e is IOException || e is ObjectDisposedException)
+			{
+			}
+		}
+
+		string Handle(string endpoint, string body, out int status)
+		{
+			status = 200;
 			lock (Store)
 			{
 				Requests.Add(endpoint + " " + body);
@@ -70,27 +93,23 @@ namespace GameServer
 				if (!endpoints.TryGetValue(endpoint, out handler))
 				{
 					status = 404;
-					answer = "unknown endpoint";
+					return "unknown endpoint";
 				}
-				else
+				try
 				{
-					try
-					{
-						answer = handler(form);
-					}
-					catch (Exception e)
-					{
-						status = 400;
-						answer = e.Message;
-					}
+					return handler(ParseForm(body));
+				}
+				catch (UnauthorizedAccessException e)
+				{
+					status = 402;
+					return e.Message;
+				}
+				catch (Exception e)
+				{
+					status = 400;
+					return e.Message;
 				}
 			}
-			byte[] bytes = Encoding.UTF8.GetBytes(answer);
-			context.Response.StatusCode = status;
-			context.Response.ContentType = "text/plain; charset=utf-8";
-			context.Response.ContentLength64 = bytes.Length;
-			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			context.Response.Close();
 		}
 
 		/// <summary>The fields of a URL-encoded form body.</summary>

@@ -30,16 +30,35 @@ namespace GameServer
 		public long XPs;
 		public long Rate = 1;
 		public long ToXPs = 1000;
-		public int Premium;
 		public int OneTimePremium;
 		public DateTime PremiumUntil;
+		public int Premium { get { return PremiumUntil > DateTime.UtcNow ? 1 : 0; } }
 		public HashSet<int> Bought = new HashSet<int>();
 		/// <summary>Rented models and the hours their rent has left.</summary>
 		public Dictionary<int, int> Rented = new Dictionary<int, int>();
 	}
 
+	/// <summary>A player's battle: its room and level, team, unit and the round figures so far.</summary>
+	public class Session
+	{
+		public string Room;
+		public string Level;
+		public int Team;
+		public string Prefab;
+		public int Scores;
+		public int Deaths;
+		public int HeliKills;
+		public int SupportKills;
+		public int TankKills;
+		public int TargetKills;
+	}
+
 	public class Store
 	{
+		/// <summary>The battle level of each map id.</summary>
+		public static readonly string[] Levels = { "Training", "MapIsland", "aul", "SAT" };
+		public const int RoomSize = 8;
+		public readonly Dictionary<long, Session> Sessions = new Dictionary<long, Session>();
 		/// <summary>The game version the server announces; an older game asks for an update.</summary>
 		public int Version;
 		public readonly List<Model> Models = new List<Model>();
@@ -108,6 +127,142 @@ namespace GameServer
 				lines.Add(N(m.Price2));
 			}
 			return string.Join("\r\n", lines);
+		}
+
+		/// <summary>The profile of the form's device, which must be the form's user when the form names one.</summary>
+		Profile Known(Dictionary<string, string> form)
+		{
+			Profile p = ProfileOf(form);
+			string user;
+			if (form.TryGetValue("UserID", out user) && user != N(p.UserID)) throw new ArgumentException("UserID does not match the device");
+			return p;
+		}
+
+		static long Number(Dictionary<string, string> form, string field)
+		{
+			string value;
+			if (!form.TryGetValue(field, out value)) throw new ArgumentException(field + " missing");
+			return long.Parse(value, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>GetProfileInfo: user id and name.</summary>
+		public string GetProfileInfo(Dictionary<string, string> form)
+		{
+			Profile p = ProfileOf(form);
+			return N(p.UserID) + "\r\n" + p.Name;
+		}
+
+		public string ChangeUserName(Dictionary<string, string> form)
+		{
+			Profile p = Known(form);
+			string name;
+			if (!form.TryGetValue("NewUserName", out name) || name.Trim().Length == 0) throw new ArgumentException("empty name");
+			p.Name = name.Trim();
+			return "OK";
+		}
+
+		/// <summary>BuyModel2: buys a shown model whose prerequisite is bought, for silver, or for gold when its price is below 0.</summary>
+		public string BuyModel(Dictionary<string, string> form)
+		{
+			Profile p = Known(form);
+			long id = Number(form, "ModelID");
+			Model m = Models.Find(x => x.Index == id);
+			if (m == null || m.Hidden || p.Bought.Contains(m.Index)) throw new ArgumentException("model not for sale");
+			if (m.Depends != -1 && !p.Bought.Contains(m.Depends)) throw new ArgumentException("prerequisite not bought");
+			if (m.Price >= 0)
+			{
+				if (p.Silver < m.Price) throw new ArgumentException("insufficient funds");
+				p.Silver -= m.Price;
+			}
+			else
+			{
+				if (p.Gold < m.Price2) throw new ArgumentException("insufficient funds");
+				p.Gold -= m.Price2;
+			}
+			p.Bought.Add(m.Index);
+			p.Rented.Remove(m.Index);
+			return "OK";
+		}
+
+		/// <summary>ChangeCoins: silver bought with gold, one gold a 50 silver.</summary>
+		public string ChangeCoins(Dictionary<string, string> form)
+		{
+			Profile p = Known(form);
+			long silver = Number(form, "SilverCoins");
+			if (silver <= 0 || p.Gold < silver / 50) throw new ArgumentException("insufficient funds");
+			p.Gold -= silver / 50;
+			p.Silver += silver;
+			return "OK";
+		}
+
+		/// <summary>BuyPremium: premium for some days, paid in gold; it adds to premium time that is left.</summary>
+		public string BuyPremium(Dictionary<string, string> form)
+		{
+			Profile p = Known(form);
+			long days = Number(form, "Days"), price = Number(form, "Price");
+			if (days <= 0 || price < 0 || p.Gold < price) throw new ArgumentException("insufficient funds");
+			p.Gold -= price;
+			p.PremiumUntil = (p.PremiumUntil > DateTime.UtcNow ? p.PremiumUntil : DateTime.UtcNow).AddDays(days);
+			return "OK";
+		}
+
+		/// <summary>AddGoldCoinsAndroid: a store purchase cannot be verified here, so it is refused and no gold is added.</summary>
+		public string AddGoldCoins(Dictionary<string, string> form)
+		{
+			throw new UnauthorizedAccessException("purchase not verified");
+		}
+
+		/// <summary>
+		/// CreateSession: the player's battle, kept until it is deleted; a new one joins a room of the
+		/// map with a free place, on the smaller team. Lines: unit, team, room, level, scores, deaths,
+		/// helicopter, support, tank and target kills.
+		/// </summary>
+		public string CreateSession(Dictionary<string, string> form)
+		{
+			Profile p = Known(form);
+			Session s;
+			if (!Sessions.TryGetValue(p.UserID, out s))
+			{
+				long map = Number(form, "MapID");
+				if (map < 0 || map >= Levels.Length) throw new ArgumentException("unknown map");
+				string level = Levels[map];
+				string room = null;
+				for (int n = 1; room == null; n++)
+				{
+					string name = level + "-" + n;
+					if (Players(name) < RoomSize) room = name;
+				}
+				int red = 0, blue = 0;
+				foreach (Session other in Sessions.Values)
+					if (other.Room == room) { if (other.Team == 0) red++; else blue++; }
+				string prefab;
+				form.TryGetValue("Heli", out prefab);
+				s = new Session { Room = room, Level = level, Team = red <= blue ? 0 : 1, Prefab = prefab };
+				Sessions[p.UserID] = s;
+			}
+			return string.Join("\r\n", s.Prefab, N(s.Team), s.Room, s.Level, N(s.Scores), N(s.Deaths), N(s.HeliKills), N(s.SupportKills), N(s.TankKills), N(s.TargetKills));
+		}
+
+		int Players(string room)
+		{
+			int count = 0;
+			foreach (Session s in Sessions.Values)
+				if (s.Room == room) count++;
+			return count;
+		}
+
+		/// <summary>GetSessionState: room, level and "open" while the player has a battle; three empty lines otherwise.</summary>
+		public string GetSessionState(Dictionary<string, string> form)
+		{
+			Profile p = Known(form);
+			Session s;
+			return Sessions.TryGetValue(p.UserID, out s) ? s.Room + "\r\n" + s.Level + "\r\nopen" : "\r\n\r\n";
+		}
+
+		public string DeleteSession(Dictionary<string, string> form)
+		{
+			Sessions.Remove(Known(form).UserID);
+			return "OK";
 		}
 
 		static string N(long value) { return value.ToString(CultureInfo.InvariantCulture); }

@@ -154,15 +154,34 @@ public static class PhotonExtensions
 	public static PhotonView GetPhotonView(this GameObject go) { return go.GetComponent<PhotonView>(); }
 }
 
+/// <summary>Dispatches the client's callbacks each frame, as the client's handler object does.</summary>
+public class PhotonHandler : UnityEngine.MonoBehaviour
+{
+	void Update() { PhotonNetwork.Dispatch(); }
+}
+
+/// <summary>
+/// The client. Its callbacks (OnJoinedLobby, OnJoinedRoom, OnLeftRoom, OnDisconnectedFromPhoton and
+/// the failures) reach every active script in a later frame, while isMessageQueueRunning is true.
+/// A host or test can make the cloud refuse connections or rooms, or drop the connection.
+/// </summary>
 public static class PhotonNetwork
 {
 	static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+	static readonly List<KeyValuePair<string, object>> callbacks = new List<KeyValuePair<string, object>>();
+	static GameObject handler;
 
 	public static bool autoJoinLobby = true;
 	public static bool isMessageQueueRunning = true;
 	public static int sendRate = 20;
 	public static int sendRateOnSerialize = 10;
 	public static int MaxResendsBeforeDisconnect = 5;
+
+	/// <summary>Host or test setting: the cloud refuses the next connections.</summary>
+	public static bool RefuseConnections;
+
+	/// <summary>Host or test setting: the cloud refuses to create or join rooms.</summary>
+	public static bool RefuseRooms;
 
 	/// <summary>The local player; it is the master client while it is alone in a room.</summary>
 	public static PhotonPlayer player { get; private set; } = new PhotonPlayer(1);
@@ -174,17 +193,106 @@ public static class PhotonNetwork
 	/// <summary>The server time in seconds.</summary>
 	public static double time { get { return clock.Elapsed.TotalSeconds; } }
 
-	// Declared only: the connection and its callbacks come with the stand-in's rooms.
-	public static bool ConnectUsingSettings(string gameVersion) { throw new NotImplementedException(); }
+	static void Queue(string callback, object value = null)
+	{
+		if (handler == null)
+		{
+			handler = new GameObject("PhotonMono");
+			handler.AddComponent<PhotonHandler>();
+			UnityEngine.Object.DontDestroyOnLoad(handler);
+		}
+		callbacks.Add(new KeyValuePair<string, object>(callback, value));
+	}
 
-	// Declared only: the connection and its callbacks come with the stand-in's rooms.
-	public static void Disconnect() { throw new NotImplementedException(); }
+	/// <summary>Sends the callbacks queued before this frame; those they cause come in the next frame, as answers from the cloud take time.</summary>
+	internal static void Dispatch()
+	{
+		for (int waiting = callbacks.Count; waiting > 0 && isMessageQueueRunning && callbacks.Count > 0; waiting--)
+		{
+			KeyValuePair<string, object> next = callbacks[0];
+			callbacks.RemoveAt(0);
+			PlayerLoop.Broadcast(next.Key, next.Value);
+		}
+	}
 
-	// Declared only: the connection and its callbacks come with the stand-in's rooms.
-	public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) { throw new NotImplementedException(); }
+	/// <summary>Connects to the cloud; with autoJoinLobby the lobby is joined too. False when already connected.</summary>
+	public static bool ConnectUsingSettings(string gameVersion)
+	{
+		if (connected) return false;
+		if (RefuseConnections)
+		{
+			Queue("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
+			return true;
+		}
+		connected = true;
+		Queue("OnConnectedToPhoton");
+		EnterLobbyOrMaster();
+		return true;
+	}
 
-	// Declared only: the connection and its callbacks come with the stand-in's rooms.
-	public static bool LeaveRoom() { throw new NotImplementedException(); }
+	static void EnterLobbyOrMaster()
+	{
+		Queue(autoJoinLobby ? "OnJoinedLobby" : "OnConnectedToMaster");
+	}
+
+	/// <summary>Leaves the room, if any, and the cloud.</summary>
+	public static void Disconnect()
+	{
+		if (!connected) return;
+		if (room != null)
+		{
+			room = null;
+			Queue("OnLeftRoom");
+		}
+		callbacks.RemoveAll(c => c.Key == "OnJoinedLobby" || c.Key == "OnJoinedRoom" || c.Key == "OnConnectedToMaster");
+		connected = false;
+		Queue("OnDisconnectedFromPhoton");
+	}
+
+	/// <summary>Host or test call: the connection breaks, as a lost network breaks it.</summary>
+	public static void DropConnection(DisconnectCause cause)
+	{
+		if (!connected) return;
+		Queue("OnConnectionFail", cause);
+		room = null;
+		connected = false;
+		Queue("OnDisconnectedFromPhoton");
+	}
+
+	/// <summary>Joins the room of that name, made first when there is none; the local player is its master client.</summary>
+	public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
+	{
+		if (!connected || room != null) return false;
+		if (RefuseRooms)
+		{
+			Queue("OnPhotonJoinRoomFailed");
+			return true;
+		}
+		room = new Room { name = roomName };
+		Queue("OnCreatedRoom");
+		Queue("OnJoinedRoom");
+		return true;
+	}
+
+	/// <summary>Leaves the room; the client goes back to the lobby when autoJoinLobby is set.</summary>
+	public static bool LeaveRoom()
+	{
+		if (room == null) return false;
+		room = null;
+		Queue("OnLeftRoom");
+		if (connected) EnterLobbyOrMaster();
+		return true;
+	}
+
+	/// <summary>Host or test call: forgets the connection, the room, the pending callbacks and the refusals.</summary>
+	public static void Reset()
+	{
+		callbacks.Clear();
+		room = null;
+		connected = RefuseConnections = RefuseRooms = false;
+		autoJoinLobby = isMessageQueueRunning = true;
+		player = new PhotonPlayer(1);
+	}
 
 	/// <summary>Loads the level as the engine does, for this one client.</summary>
 	public static void LoadLevel(string levelName) { Application.LoadLevel(levelName); }

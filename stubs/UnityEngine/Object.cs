@@ -41,6 +41,13 @@ namespace UnityEngine
 			return Cloner.Clone(original, t => { t.position = position; t.rotation = rotation; });
 		}
 
+		/// <summary>Keeps the object through level loads, as a plug-in keeps its handler.</summary>
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
+			if (go != null) go.keepOnLoad = true;
+		}
+
 		/// <summary>Destroys the object at the end of the frame; from then on it compares equal to null.</summary>
 		public static void Destroy(Object obj) { PlayerLoop.destroyQueue.Add(obj); }
 
@@ -85,6 +92,7 @@ namespace UnityEngine
 		bool active = true;
 		/// <summary>A prefab: kept out of the scene, never active, only copied.</summary>
 		internal bool isAsset;
+		internal bool keepOnLoad;
 
 		public string tag = "Untagged";
 		public int layer;

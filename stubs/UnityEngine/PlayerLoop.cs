@@ -238,7 +238,7 @@ namespace UnityEngine
 		static void Load(string name)
 		{
 			foreach (GameObject go in GameObject.all.ToArray())
-				if (go.transform.parent == null) go.DestroyNow();
+				if (go.transform.parent == null && !go.keepOnLoad) go.DestroyNow();
 			Action build;
 			if (builders.TryGetValue(name, out build)) build();
 			LoadedLevel = name;

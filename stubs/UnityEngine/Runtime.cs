@@ -255,7 +255,8 @@ namespace UnityEngine
 	/// </summary>
 	public class WWW
 	{
-		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
+		// A new connection for each request, as a device opens one; none outlives a server that stops.
+		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient(new System.Net.Http.SocketsHttpHandler { PooledConnectionLifetime = TimeSpan.Zero });
 
 		public ThreadPriority threadPriority = ThreadPriority.Normal;
 		volatile bool done;
@@ -266,24 +267,25 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			this.url = Redirect(url);
-			System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage> request = form == null
+			Send(form == null
 				? client.GetAsync(this.url)
-				: client.PostAsync(this.url, new System.Net.Http.FormUrlEncodedContent(form.fields));
-			request.ContinueWith(t =>
+				: client.PostAsync(this.url, new System.Net.Http.FormUrlEncodedContent(form.fields)));
+		}
+
+		async void Send(System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage> request)
+		{
+			try
 			{
-				try
-				{
-					System.Net.Http.HttpResponseMessage response = t.Result;
-					text = response.Content.ReadAsStringAsync().Result;
-					if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
-				}
-				catch (Exception e)
-				{
-					error = (e.InnerException ?? e).Message;
-					text = string.Empty;
-				}
-				done = true;
-			});
+				System.Net.Http.HttpResponseMessage response = await request;
+				text = await response.Content.ReadAsStringAsync();
+				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+			}
+			catch (Exception e)
+			{
+				error = e.Message;
+				text = string.Empty;
+			}
+			done = true;
 		}
 
 		WWW(string url, string text, string error)
