@@ -59,6 +59,15 @@ static class Host
 		return go;
 	}
 
+	/// <summary>A field of a script that the game keeps internal or private, by a dotted path.</summary>
+	public static T Field<T>(object target, string path)
+	{
+		object value = target;
+		foreach (string name in path.Split('.'))
+			value = value.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(value);
+		return (T)value;
+	}
+
 	/// <summary>A click, as the UI library sends it.</summary>
 	public static void Click(Component target) { target.SendMessage("OnClick"); }
 

@@ -31,7 +31,7 @@ public class BotController : Photon.MonoBehaviour
 	public GameObject Target = null;
 	private NavMeshAgent Agent;
 	public UnitAbstract Unit;
-	public Tolkatel3 Tolkatel;
+	public TankUnitAbstract Tolkatel;
 	public bool AttackPlayers = false;
 	private StartScript StartScript;
 	private GameObject TargetForFire = null;
@@ -61,7 +61,7 @@ public class BotController : Photon.MonoBehaviour
 		
 		
 		Unit = GetComponent<UnitAbstract>();
-		Tolkatel = (Tolkatel3)Unit;
+		Tolkatel = (TankUnitAbstract)Unit;
 		WeaponBotFire = this.GetComponent<WeaponBotFire> ();
 		UpdateTime = Random.Range(4.0F, 5.0F);
 		BotsManager = GameObject.Find("Bots").GetComponent<TrainingLevelHelper>();

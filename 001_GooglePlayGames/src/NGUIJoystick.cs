@@ -6,6 +6,8 @@ public class NGUIJoystick : MonoBehaviour {
 
 	public float OutputX;
 	public float OutputY;
+	/// <summary>The right stick's output goes to GlobalScript.RightCircle, the left one's to LeftCircle.</summary>
+	public bool RightStick;
 
 	void Start ()
 	{
@@ -22,5 +24,9 @@ public class NGUIJoystick : MonoBehaviour {
 
 		OutputX = transform.localPosition.x / DimX;
 		OutputY = transform.localPosition.y / DimY;
+		if (RightStick)
+			GlobalScript.RightCircle = new Vector2(OutputX, OutputY);
+		else
+			GlobalScript.LeftCircle = new Vector2(OutputX, OutputY);
 	}
 }

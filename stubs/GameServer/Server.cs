@@ -36,6 +36,8 @@ namespace GameServer
 				{ "CreateSession.aspx", Store.CreateSession },
 				{ "GetSessionState.aspx", Store.GetSessionState },
 				{ "DeleteSession.aspx", Store.DeleteSession },
+				{ "remove5coins.aspx", Store.RemoveFiveCoins },
+				{ "UpdateSession.aspx", Store.UpdateSession },
 			};
 		}
 

@@ -53,8 +53,18 @@ namespace GameServer
 		public int TargetKills;
 	}
 
+	/// <summary>A player's finished round in a room.</summary>
+	public class Result
+	{
+		public Profile Player;
+		public Session Round;
+		public int WinTeam;
+	}
+
 	public class Store
 	{
+		/// <summary>The finished rounds' rows by room name.</summary>
+		public readonly Dictionary<string, List<Result>> Results = new Dictionary<string, List<Result>>();
 		/// <summary>The battle level of each map id.</summary>
 		public static readonly string[] Levels = { "Training", "MapIsland", "aul", "SAT" };
 		public const int RoomSize = 8;
@@ -263,6 +273,43 @@ namespace GameServer
 		{
 			Sessions.Remove(Known(form).UserID);
 			return "OK";
+		}
+
+		/// <summary>remove5coins: the price of an instant respawn, five gold.</summary>
+		public string RemoveFiveCoins(Dictionary<string, string> form)
+		{
+			Profile p = ProfileOf(form);
+			if (p.Gold < 5) throw new ArgumentException("insufficient funds");
+			p.Gold -= 5;
+			return "OK";
+		}
+
+		/// <summary>UpdateSession: the player's round figures in the room; a win team other than -1 ends the player's round.</summary>
+		public string UpdateSession(Dictionary<string, string> form)
+		{
+			Profile p = Known(form);
+			Session s;
+			string room;
+			if (!Sessions.TryGetValue(p.UserID, out s) || !form.TryGetValue("RoomName", out room) || room != s.Room) throw new ArgumentException("no battle in that room");
+			s.Scores = (int)Number(form, "Scores");
+			s.Deaths = (int)Number(form, "Deaths");
+			s.HeliKills = (int)Number(form, "HeliKills");
+			s.SupportKills = (int)Number(form, "SupportKills");
+			s.TankKills = (int)Number(form, "TankKills");
+			s.TargetKills = (int)Number(form, "TargetKills");
+			int winner = (int)Number(form, "WinTeam");
+			if (winner != -1) EndRound(p, s, winner);
+			return "OK";
+		}
+
+		/// <summary>The player's round ends: its figures join the room's results, and the battle session is closed.</summary>
+		void EndRound(Profile p, Session s, int winner)
+		{
+			List<Result> rows;
+			if (!Results.TryGetValue(s.Room, out rows)) Results[s.Room] = rows = new List<Result>();
+			rows.RemoveAll(r => r.Player == p);
+			rows.Add(new Result { Player = p, Round = s, WinTeam = winner });
+			Sessions.Remove(p.UserID);
 		}
 
 		static string N(long value) { return value.ToString(CultureInfo.InvariantCulture); }

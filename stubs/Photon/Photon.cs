@@ -2,6 +2,7 @@
 // one process, as the client's offline mode runs, with the members the game's scripts use.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace ExitGames.Client.Photon
@@ -109,6 +110,7 @@ public class PhotonStream
 
 	public void SendNext(object obj) { data.Enqueue(obj); }
 	public object ReceiveNext() { return data.Dequeue(); }
+	public object[] ToArray() { return data.ToArray(); }
 }
 
 public struct PhotonMessageInfo
@@ -134,11 +136,70 @@ public class PhotonView : Photon.MonoBehaviour
 		get { return ownerId == PhotonNetwork.player.ID || (isSceneView && PhotonNetwork.player.isMasterClient); }
 	}
 
-	// Declared only: remote calls come with the stand-in's views.
-	public void RPC(string methodName, PhotonTargets target, params object[] parameters) { throw new NotImplementedException(); }
+	/// <summary>Calls the [RPC] method on this view's object; for this one client, All and AllBuffered run it here at once, and a buffered call is kept until RemoveRPCs.</summary>
+	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
+	{
+		if (target == PhotonTargets.AllBuffered) PhotonNetwork.buffered.Add(new KeyValuePair<PhotonView, string>(this, methodName));
+		Execute(methodName, parameters);
+	}
 
-	// Declared only: remote calls come with the stand-in's views.
-	public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters) { throw new NotImplementedException(); }
+	/// <summary>Calls the [RPC] method when the target is the local player; other players are not in this process.</summary>
+	public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
+	{
+		if (targetPlayer == PhotonNetwork.player) Execute(methodName, parameters);
+	}
+
+	void Execute(string methodName, object[] parameters)
+	{
+		bool found = false;
+		foreach (UnityEngine.MonoBehaviour script in GetComponents())
+		{
+			foreach (MethodInfo m in script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (m.Name != methodName || !m.IsDefined(typeof(RPC), true) || m.GetParameters().Length != parameters.Length) continue;
+				found = true;
+				try
+				{
+					m.Invoke(script, parameters);
+				}
+				catch (TargetInvocationException e)
+				{
+					Debug.LogException(e.InnerException);
+				}
+				break;
+			}
+		}
+		if (!found) Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + methodName + "\" marked with the [RPC] attribute");
+	}
+
+	List<UnityEngine.MonoBehaviour> GetComponents()
+	{
+		List<UnityEngine.MonoBehaviour> list = new List<UnityEngine.MonoBehaviour>();
+		foreach (UnityEngine.MonoBehaviour m in gameObject.GetComponentsInChildren<UnityEngine.MonoBehaviour>(true))
+			if (m.gameObject == gameObject) list.Add(m);
+		return list;
+	}
+
+	/// <summary>Host or test call: what this view's scripts write in OnPhotonSerializeView, as the client sends it.</summary>
+	public object[] Serialize()
+	{
+		PhotonStream stream = new PhotonStream(true, null);
+		Observe(stream, PhotonNetwork.time);
+		return stream.ToArray();
+	}
+
+	/// <summary>Host or test call: this view's scripts read what another copy sent, stamped with the sender's time.</summary>
+	public void Deserialize(object[] data, double timestamp) { Observe(new PhotonStream(false, data), timestamp); }
+
+	void Observe(PhotonStream stream, double timestamp)
+	{
+		PhotonMessageInfo info = new PhotonMessageInfo { timestamp = timestamp };
+		foreach (UnityEngine.MonoBehaviour script in GetComponents())
+		{
+			MethodInfo m = script.GetType().GetMethod("OnPhotonSerializeView", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (m != null) m.Invoke(script, new object[] { stream, info });
+		}
+	}
 
 	/// <summary>The view with that ID on an active object, or null.</summary>
 	public static PhotonView Find(int viewID)
@@ -186,7 +247,28 @@ public static class PhotonNetwork
 	/// <summary>The local player; it is the master client while it is alone in a room.</summary>
 	public static PhotonPlayer player { get; private set; } = new PhotonPlayer(1);
 	public static PhotonPlayer masterClient { get { return room == null ? null : player; } }
-	public static PhotonPlayer[] playerList { get { return room == null ? new PhotonPlayer[0] : new[] { player }; } }
+	static readonly List<PhotonPlayer> others = new List<PhotonPlayer>();
+
+	/// <summary>The players in the room: the local one first, then those a host added.</summary>
+	public static PhotonPlayer[] playerList
+	{
+		get
+		{
+			if (room == null) return new PhotonPlayer[0];
+			List<PhotonPlayer> list = new List<PhotonPlayer> { player };
+			list.AddRange(others);
+			return list.ToArray();
+		}
+	}
+
+	/// <summary>Host or test call: another client's player joins the room (its units are views it owns).</summary>
+	public static PhotonPlayer AddPlayer(string name)
+	{
+		PhotonPlayer p = new PhotonPlayer(player.ID + others.Count + 1) { name = name };
+		others.Add(p);
+		Queue("OnPhotonPlayerConnected", p);
+		return p;
+	}
 	public static Room room { get; private set; }
 	public static bool connected { get; private set; }
 
@@ -242,6 +324,7 @@ public static class PhotonNetwork
 		if (room != null)
 		{
 			room = null;
+			others.Clear();
 			Queue("OnLeftRoom");
 		}
 		callbacks.RemoveAll(c => c.Key == "OnJoinedLobby" || c.Key == "OnJoinedRoom" || c.Key == "OnConnectedToMaster");
@@ -279,6 +362,7 @@ public static class PhotonNetwork
 	{
 		if (room == null) return false;
 		room = null;
+		others.Clear();
 		Queue("OnLeftRoom");
 		if (connected) EnterLobbyOrMaster();
 		return true;
@@ -292,23 +376,61 @@ public static class PhotonNetwork
 		connected = RefuseConnections = RefuseRooms = false;
 		autoJoinLobby = isMessageQueueRunning = true;
 		player = new PhotonPlayer(1);
+		others.Clear();
+		Prefabs.Clear();
+		buffered.Clear();
 	}
 
 	/// <summary>Loads the level as the engine does, for this one client.</summary>
 	public static void LoadLevel(string levelName) { Application.LoadLevel(levelName); }
 
-	// Declared only: network objects come with the stand-in's views.
-	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group) { throw new NotImplementedException(); }
+	/// <summary>Host setting: the prefabs that Instantiate finds by name, as the client loads them from the game's resources.</summary>
+	public static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
+	internal static readonly List<KeyValuePair<PhotonView, string>> buffered = new List<KeyValuePair<PhotonView, string>>();
+	static int lastViewNumber;
 
-	// Declared only: network objects come with the stand-in's views.
-	public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data) { throw new NotImplementedException(); }
+	/// <summary>A copy of the named prefab owned by the local player, its views numbered for the player.</summary>
+	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group)
+	{
+		return Create(prefabName, position, rotation, player.ID);
+	}
 
-	// Declared only: network objects come with the stand-in's views.
-	public static void Destroy(GameObject targetGo) { throw new NotImplementedException(); }
+	/// <summary>A copy of the named prefab owned by the room, as the master client makes it.</summary>
+	public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data)
+	{
+		if (!player.isMasterClient) return null;
+		return Create(prefabName, position, rotation, 0);
+	}
 
-	// Declared only: network objects come with the stand-in's views.
-	public static void Destroy(PhotonView targetView) { throw new NotImplementedException(); }
+	/// <summary>The views get their ids on the prefab before the copy, so the copy's Awake sees them, as the client does it.</summary>
+	static GameObject Create(string prefabName, Vector3 position, Quaternion rotation, int owner)
+	{
+		GameObject prefab;
+		if (!Prefabs.TryGetValue(prefabName, out prefab)) throw new ArgumentException("Prefab not found: " + prefabName);
+		PhotonView[] views = prefab.GetComponentsInChildren<PhotonView>(true);
+		int first = 0;
+		foreach (PhotonView v in views)
+		{
+			v.viewID = owner * 1000 + (++lastViewNumber % 1000);
+			if (first == 0) first = v.viewID;
+			v.ownerId = owner;
+			v.instantiationId = first;
+		}
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+		foreach (PhotonView v in views) v.viewID = v.ownerId = v.instantiationId = 0;
+		return go;
+	}
 
-	// Declared only: remote calls come with the stand-in's views.
-	public static void RemoveRPCs(PhotonView targetPhotonView) { throw new NotImplementedException(); }
+	/// <summary>Destroys the view's object, and forgets its buffered calls; only its owner, or the master client for the room's, may.</summary>
+	public static void Destroy(GameObject targetGo)
+	{
+		PhotonView view = targetGo.GetPhotonView();
+		if (view != null && !view.isMine) return;
+		if (view != null) RemoveRPCs(view);
+		UnityEngine.Object.Destroy(targetGo);
+	}
+
+	public static void Destroy(PhotonView targetView) { Destroy(targetView.gameObject); }
+
+	public static void RemoveRPCs(PhotonView targetPhotonView) { buffered.RemoveAll(b => b.Key == targetPhotonView); }
 }

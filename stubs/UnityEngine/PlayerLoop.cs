@@ -65,6 +65,7 @@ namespace UnityEngine
 			FrameCount = 0;
 			time = fixedTime = 0f;
 			Input.Clear();
+			Physics.Clear();
 		}
 
 		/// <summary>Runs one frame that stands for deltaTime seconds.</summary>
@@ -84,6 +85,7 @@ namespace UnityEngine
 				fixedTime += Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				Broadcast("FixedUpdate", null, true);
+				Physics.Simulate();
 			}
 			Time.deltaTime = deltaTime;
 			Broadcast("Update", null, true);
@@ -91,6 +93,7 @@ namespace UnityEngine
 				if (Ready(co)) Resume(co);
 			coroutines.RemoveAll(co => co.done);
 			Broadcast("LateUpdate", null, true);
+			Render();
 			EndFrame();
 		}
 
@@ -120,6 +123,18 @@ namespace UnityEngine
 		static bool Alive(MonoBehaviour script, bool enabledOnly)
 		{
 			return !script.destroyed && script.gameObject.activeInHierarchy && (!enabledOnly || script.enabled);
+		}
+
+		/// <summary>The main camera "draws": each enabled renderer in front of it gets OnWillRenderObject, with Camera.current set.</summary>
+		static void Render()
+		{
+			Camera cam = Camera.main;
+			if (cam == null) return;
+			Camera.current = cam;
+			foreach (Renderer r in Object.FindObjectsOfType<Renderer>())
+				if (r.enabled && cam.WorldToViewportPoint(r.transform.position).z > 0f)
+					r.gameObject.SendMessage("OnWillRenderObject", SendMessageOptions.DontRequireReceiver);
+			Camera.current = null;
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
