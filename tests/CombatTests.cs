@@ -124,6 +124,15 @@ public class CombatTests
 	[Fact]
 	public void ContactsLeaveADecalAndTheTestGunFiresOnItsOwn()
 	{
+		Host.Fresh();
+		FireCounter counter = Host.Add<FireCounter>("Gun");
+		TankTestAutoFire auto = counter.gameObject.AddComponent<TankTestAutoFire>();
+		Host.StepUntil(() => counter.Count == 1, 500, 0.05f);
+		Assert.InRange(PlayerLoop.FrameCount, 100, 185);
+		auto.Enabled = false;
+		Host.StepUntil(() => false, 300, 0.05f);
+		Assert.Equal(2, counter.Count);
+
 		BattleTests.Enter();
 		UnitAbstract target = BattleScene.EnemyTargets[0];
 		GameObject rocket = new GameObject("Rocket");
@@ -143,12 +152,5 @@ public class CombatTests
 		Assert.True(rocket == null);
 		Assert.Contains(Object.FindObjectsOfType<LocalTimerDestroy>(), d => d.name == "Decal(Clone)");
 
-		FireCounter counter = Host.Add<FireCounter>("Gun");
-		TankTestAutoFire auto = counter.gameObject.AddComponent<TankTestAutoFire>();
-		Host.StepUntil(() => counter.Count == 1, 500, 0.05f);
-		Assert.InRange(PlayerLoop.FrameCount, 100, 400);
-		auto.Enabled = false;
-		Host.StepUntil(() => false, 300, 0.05f);
-		Assert.Equal(2, counter.Count);
 	}
 }

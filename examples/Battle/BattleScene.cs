@@ -38,7 +38,8 @@ public static class BattleScene
 		Prefab("heli-v1", go => Helicopter(go));
 		Prefab("t-80-v1", go => Tank(go, UnitAbstract.UnitTypes.Tank, false));
 		Prefab("bmd-3-v2", go => Tank(go, UnitAbstract.UnitTypes.Support, false));
-		Prefab("bot-t-80", go => Tank(go, UnitAbstract.UnitTypes.Tank, true));
+		Prefab("bot-t-80-red", go => { Tank(go, UnitAbstract.UnitTypes.Tank, true); go.GetComponent<UnitAbstract>().Team = 0; });
+		Prefab("bot-t-80-blue", go => { Tank(go, UnitAbstract.UnitTypes.Tank, true); go.GetComponent<UnitAbstract>().Team = 1; });
 	}
 
 	static GameObject Prefab(string name, System.Action<GameObject> build)
@@ -90,7 +91,8 @@ public static class BattleScene
 		manager.AddComponent<PhotonView>().viewID = 1;
 		Manager = manager.AddComponent<StartScript>();
 		StartScript s = Manager;
-		s.StartCameraPosition = Child(manager, "StartCameraPosition", new Vector3(200f, 80f, 20f)).transform;
+		s.StartCameraPosition = Child(manager, "StartCameraPosition", new Vector3(200f, 60f, -40f)).transform;
+		s.StartCameraPosition.rotation = Quaternion.LookRotation(new Vector3(0f, -50f, 190f));
 		s.MainCamera = MainCamera;
 		s.ShadowScript = manager.AddComponent<CharacterShadow>();
 		s.LinkToPlayersContainer = new GameObject("Players");
@@ -176,7 +178,7 @@ public static class BattleScene
 		{
 			GameObject point = Child(bots, "Respawn" + slot, tank.transform.position);
 			point.transform.rotation = Quaternion.Euler(0f, ((TankUnitAbstract)tank).TankBodyPhysics.AxisYRot, 0f);
-			Bots.BotRespawnItems.Add(new LevelHelper.BotRespawnItem { ID = slot++, ActiveUnit = (TankUnitAbstract)tank, PrefabName = "bot-t-80", RespawnPoint = point.transform });
+			Bots.BotRespawnItems.Add(new LevelHelper.BotRespawnItem { ID = slot++, ActiveUnit = (TankUnitAbstract)tank, PrefabName = tank.Team == 0 ? "bot-t-80-red" : "bot-t-80-blue", RespawnPoint = point.transform });
 		}
 		bots.SetActive(true);
 	}
@@ -250,6 +252,7 @@ public static class BattleScene
 			WeaponBotFire fire = go.AddComponent<WeaponBotFire>();
 			fire.Unit = unit;
 			fire.WeaponPrefab = PhotonNetwork.Prefabs["Shell"];
+			fire.Accuracy = 0.3f;
 			go.AddComponent<BotSignController>().Sign = Marker();
 		}
 		else

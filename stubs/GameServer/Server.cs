@@ -80,8 +80,9 @@ namespace GameServer
 				await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
 				context.Response.Close();
 			}
-			catch (Exception e) when (e is HttpListenerException || e is IOException || e is ObjectDisposedException)
+			catch (Exception)
 			{
+				// The client went away, or the server stopped, before the answer.
 			}
 		}
 
