@@ -21,10 +21,11 @@ public static class BattleScene
 	public static UnitAbstract FriendlyTank;
 	public static UnitAbstract FriendlyTarget;
 
-	/// <summary>Registers the level and the prefabs.</summary>
+	/// <summary>Registers the level, the end-of-round level and the prefabs.</summary>
 	public static void Register()
 	{
 		PlayerLoop.RegisterLevel(Level, Build);
+		EndRoundScene.Register();
 		GameObject decal = Prefab("Decal", go => go.AddComponent<LocalTimerDestroy>().timer = 1f);
 		Prefab("Explosion", go => go.AddComponent<LocalTimerDestroy>().timer = 2f);
 		Prefab("Wreck", go => go.AddComponent<ParticleEmitter>());
@@ -68,6 +69,8 @@ public static class BattleScene
 	/// <summary>Builds the level's objects, each activated once its fields are set, as a loaded level's are.</summary>
 	static void Build()
 	{
+		// The cloud gives the player the team of the game server's session.
+		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "Team", (byte)GlobalScript.LastTeam }, { "REG", GlobalScript.REG } });
 		EnemyTanks.Clear();
 		EnemyTargets.Clear();
 		TerrainAndWater();

@@ -38,6 +38,7 @@ namespace GameServer
 				{ "DeleteSession.aspx", Store.DeleteSession },
 				{ "remove5coins.aspx", Store.RemoveFiveCoins },
 				{ "UpdateSession.aspx", Store.UpdateSession },
+				{ "RoundResults.aspx", Store.RoundResults },
 			};
 		}
 

@@ -33,6 +33,7 @@ namespace GameServer
 		public int OneTimePremium;
 		public DateTime PremiumUntil;
 		public int Premium { get { return PremiumUntil > DateTime.UtcNow ? 1 : 0; } }
+		public string REG = "ru";
 		public HashSet<int> Bought = new HashSet<int>();
 		/// <summary>Rented models and the hours their rent has left.</summary>
 		public Dictionary<int, int> Rented = new Dictionary<int, int>();
@@ -53,18 +54,24 @@ namespace GameServer
 		public int TargetKills;
 	}
 
-	/// <summary>A player's finished round in a room.</summary>
+	/// <summary>A player's finished round in a room, and the coins it earned.</summary>
 	public class Result
 	{
 		public Profile Player;
 		public Session Round;
 		public int WinTeam;
+		public bool Best;
+		public bool Premium;
+		public long Coins;
 	}
 
 	public class Store
 	{
 		/// <summary>The finished rounds' rows by room name.</summary>
 		public readonly Dictionary<string, List<Result>> Results = new Dictionary<string, List<Result>>();
+		/// <summary>What a round pays: silver a kill of each kind, and the price of a death.</summary>
+		public const int HeliCost = 150, TankCost = 100, SupportCost = 80, TargetCost = 120, DeathCost = 20;
+
 		/// <summary>The battle level of each map id.</summary>
 		public static readonly string[] Levels = { "Training", "MapIsland", "aul", "SAT" };
 		public const int RoomSize = 8;
@@ -109,6 +116,8 @@ namespace GameServer
 		public string GetUserProfileInfo(Dictionary<string, string> form)
 		{
 			Profile p = ProfileOf(form);
+			string reg;
+			if (form.TryGetValue("REG", out reg) && reg.Length > 0) p.REG = reg;
 			List<string> lines = new List<string>
 			{
 				N(p.UserID), p.Name, N(p.Silver), N(p.Gold), N(p.XPs), N(p.Rate), N(p.ToXPs),
@@ -242,6 +251,8 @@ namespace GameServer
 					string name = level + "-" + n;
 					if (Players(name) < RoomSize) room = name;
 				}
+				// A new round in a room forgets the results of the one before.
+				if (Players(room) == 0) Results.Remove(room);
 				int red = 0, blue = 0;
 				foreach (Session other in Sessions.Values)
 					if (other.Room == room) { if (other.Team == 0) red++; else blue++; }
@@ -302,14 +313,60 @@ namespace GameServer
 			return "OK";
 		}
 
-		/// <summary>The player's round ends: its figures join the room's results, and the battle session is closed.</summary>
+		/// <summary>
+		/// The player's round ends: its figures join the room's results, the battle session is closed,
+		/// and the profile gets the round's scores as XPs and its coins as silver.
+		/// </summary>
 		void EndRound(Profile p, Session s, int winner)
 		{
 			List<Result> rows;
 			if (!Results.TryGetValue(s.Room, out rows)) Results[s.Room] = rows = new List<Result>();
 			rows.RemoveAll(r => r.Player == p);
-			rows.Add(new Result { Player = p, Round = s, WinTeam = winner });
+			Result result = new Result { Player = p, Round = s, WinTeam = winner, Premium = p.Premium == 1 };
+			rows.Add(result);
+			foreach (Result r in rows)
+				r.Best = r.Round.Team == s.Team ? !rows.Exists(o => o.Round.Team == r.Round.Team && o.Round.Scores > r.Round.Scores) : r.Best;
+			result.Coins = Coins(result);
 			Sessions.Remove(p.UserID);
+			p.XPs += s.Scores;
+			p.Silver += result.Coins;
+		}
+
+		/// <summary>Kills times costs, then half again for the best in the team, half again for a victory, double with premium, less the deaths; never below zero.</summary>
+		static long Coins(Result r)
+		{
+			Session s = r.Round;
+			long coins = s.HeliKills * HeliCost + s.TankKills * TankCost + s.SupportKills * SupportCost + s.TargetKills * TargetCost;
+			if (r.Best) coins += coins / 2;
+			if (r.Round.Team == r.WinTeam) coins += coins / 2;
+			if (r.Premium) coins += coins;
+			coins -= s.Deaths * DeathCost;
+			return coins < 0 ? 0 : coins;
+		}
+
+		/// <summary>
+		/// RoundResults: the row count, then 18 lines a player of the room: team, id, name, score,
+		/// region, deaths, helicopter, tank, support and target kills, their four costs, the death
+		/// cost, and the win, best-in-team and premium flags. No rows yet: refused, so the game asks again.
+		/// </summary>
+		public string RoundResults(Dictionary<string, string> form)
+		{
+			string room;
+			List<Result> rows;
+			if (!form.TryGetValue("RoomName", out room) || !Results.TryGetValue(room, out rows) || rows.Count == 0) throw new ArgumentException("no results yet");
+			List<string> lines = new List<string> { N(rows.Count) };
+			foreach (Result r in rows)
+			{
+				Session s = r.Round;
+				lines.AddRange(new[]
+				{
+					N(s.Team), N(r.Player.UserID), r.Player.Name, N(s.Scores), r.Player.REG, N(s.Deaths),
+					N(s.HeliKills), N(s.TankKills), N(s.SupportKills), N(s.TargetKills),
+					N(HeliCost), N(TankCost), N(SupportCost), N(TargetCost), N(DeathCost),
+					s.Team == r.WinTeam ? "1" : "0", r.Best ? "1" : "0", r.Premium ? "1" : "0"
+				});
+			}
+			return string.Join("\r\n", lines);
 		}
 
 		static string N(long value) { return value.ToString(CultureInfo.InvariantCulture); }
