@@ -21,9 +21,9 @@ public class SendOutOfBattleField : MonoBehaviour {
 		foreach (TreeInstance t_TreeInstance in TerrainComponent.terrainData.treeInstances) {
 			// get tree instance position
 			Vector3 TreeWorldPos = t_TreeInstance.position;
-			// convert TreeWorldPos to terrain coords
-			int posXInTerrain = (int)((TreeWorldPos.x-tPos.x) / TerrainComponent.terrainData.size.x * TerrainComponent.terrainData.detailWidth);
-			int posZInTerrain = (int)((TreeWorldPos.z-tPos.z) / TerrainComponent.terrainData.size.z * TerrainComponent.terrainData.detailHeight);
+			// tree positions are 0..1 across the terrain: scale them to detail map cells
+			int posXInTerrain = (int)(TreeWorldPos.x * TerrainComponent.terrainData.detailWidth);
+			int posZInTerrain = (int)(TreeWorldPos.z * TerrainComponent.terrainData.detailHeight);
 			
 			// get the detail resolution value at the current tree location
 			int[,] map1 = TerrainComponent.terrainData.GetDetailLayer(posXInTerrain, posZInTerrain, 1, 1, 0);

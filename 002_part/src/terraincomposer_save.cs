@@ -292,6 +292,8 @@ public partial class terraincomposer_save : MonoBehaviour
 	            }
 				}
 			}
+			// Only the resumed row starts mid-way; the rows after it start at area.x again.
+			prelayer3.break_x_value = 0;
 			prelayer3.counter_y -= prelayer.prearea.step.y;
 		}
 		// This skips past the generate_speed+1 rows handled in this batch.

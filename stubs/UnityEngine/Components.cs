@@ -70,22 +70,29 @@ namespace UnityEngine
 	{
 	}
 
+	/// <summary>A mesh's arrays are copied in and out, as the engine copies them.</summary>
 	public class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0];
-		public int[] triangles = new int[0];
-		public Vector2[] uv = new Vector2[0];
-		public Vector3[] normals = new Vector3[0];
-		public Vector4[] tangents = new Vector4[0];
+		Vector3[] meshVertices = new Vector3[0];
+		int[] meshTriangles = new int[0];
+		Vector2[] meshUv = new Vector2[0];
+		Vector3[] meshNormals = new Vector3[0];
+		Vector4[] meshTangents = new Vector4[0];
+
+		public Vector3[] vertices { get { return (Vector3[])meshVertices.Clone(); } set { meshVertices = (Vector3[])value.Clone(); } }
+		public int[] triangles { get { return (int[])meshTriangles.Clone(); } set { meshTriangles = (int[])value.Clone(); } }
+		public Vector2[] uv { get { return (Vector2[])meshUv.Clone(); } set { meshUv = (Vector2[])value.Clone(); } }
+		public Vector3[] normals { get { return (Vector3[])meshNormals.Clone(); } set { meshNormals = (Vector3[])value.Clone(); } }
+		public Vector4[] tangents { get { return (Vector4[])meshTangents.Clone(); } set { meshTangents = (Vector4[])value.Clone(); } }
 
 		/// <summary>The box around the vertices.</summary>
 		public Bounds bounds
 		{
 			get
 			{
-				if (vertices.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
-				Vector3 lo = vertices[0], hi = vertices[0];
-				foreach (Vector3 v in vertices)
+				if (meshVertices.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
+				Vector3 lo = meshVertices[0], hi = meshVertices[0];
+				foreach (Vector3 v in meshVertices)
 				{
 					lo = new Vector3(Mathf.Min(lo.x, v.x), Mathf.Min(lo.y, v.y), Mathf.Min(lo.z, v.z));
 					hi = new Vector3(Mathf.Max(hi.x, v.x), Mathf.Max(hi.y, v.y), Mathf.Max(hi.z, v.z));
