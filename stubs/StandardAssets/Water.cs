@@ -3,7 +3,8 @@
 // hand it.
 using UnityEngine;
 
-public class PlanarReflection : MonoBehaviour
+/// <summary>What the water scripts keep of the tile being rendered: the tile and the camera.</summary>
+public abstract class WaterTileReceiver : MonoBehaviour
 {
 	public Transform LastTile;
 	public Camera LastCamera;
@@ -15,16 +16,12 @@ public class PlanarReflection : MonoBehaviour
 	}
 }
 
-public class WaterBase : MonoBehaviour
+public class PlanarReflection : WaterTileReceiver
 {
-	public Transform LastTile;
-	public Camera LastCamera;
+}
 
-	public void WaterTileBeingRendered(Transform tr, Camera currentCam)
-	{
-		LastTile = tr;
-		LastCamera = currentCam;
-	}
+public class WaterBase : WaterTileReceiver
+{
 }
 
 /// <summary>Casts its target's shadow; here it only keeps the target.</summary>
