@@ -78,18 +78,23 @@ public class BattleMenuTests
 		}
 	}
 
-	static NetworkClick BuildBattleButton()
+	/// <summary>A battle button of the server list, the list holding the scene's links, its first frame run.</summary>
+	public static NetworkClick BuildBattleButton(int mapID)
 	{
+		NetworkGamesList list = Host.Add<NetworkGamesList>("ServerList");
+		list.PopupPanel = Host.Add<UIPanel>("Popup", false);
+		list.PopupStatus = Host.Add<UILabel>("PopupStatus");
+		list.Status = Host.Add<UILabel>("Status");
+		list.LoadingProgress = Host.Add<UIProgressBar>("Bar");
+		list.Theme = Host.Add<AudioSource>("Theme");
+		list.Theme.Play();
+		list.GUIPanel = Host.Add<UIPanel>("GUI");
+		list.ProgressPanel = Host.Add<UIPanel>("Progress", false);
 		NetworkClick n = Host.Add<NetworkClick>("BattleButton");
-		n.MapID = 1;
-		n.PopupPanel = Host.Add<UIPanel>("Popup", false);
-		n.PopupStatus = Host.Add<UILabel>("PopupStatus");
-		n.Status = Host.Add<UILabel>("Status");
-		n.LoadingProgress = Host.Add<UIProgressBar>("Bar");
-		n.Theme = Host.Add<AudioSource>("Theme");
-		n.Theme.Play();
-		n.GUIPanel = Host.Add<UIPanel>("GUI");
-		n.ProgressPanel = Host.Add<UIPanel>("Progress", false);
+		n.transform.parent = list.transform;
+		n.MapID = mapID;
+		n.ListController = list;
+		PlayerLoop.Step(0.02f);
 		return n;
 	}
 
@@ -99,17 +104,28 @@ public class BattleMenuTests
 		Host.Fresh();
 		using (GameServer.Server server = Host.Server())
 		{
+			// The player picks a region; another player already holds the red side of the room.
+			SelectREG flag = Host.Add<SelectREG>("FlagDe");
+			flag.gameObject.AddComponent<UISprite>().spriteName = "de";
+			flag.REG_FLAG = Host.Add<UISprite>("RegFlag");
+			flag.Flags_panel = Host.Go("FlagsPanel");
+			Host.Click(flag);
+			server.Store.CreateSession(Form("DeviceID", "bob", "MapID", "0", "Heli", "heli-v1"));
 			Host.LoadProfile();
-			NetworkClick n = BuildBattleButton();
+			BattleScene.Register();
+
+			NetworkClick n = BuildBattleButton(0);
 			Host.Click(n);
 			Assert.False(n.GUIPanel.enabled);
 			Assert.True(n.ProgressPanel.gameObject.activeSelf);
 			Assert.False(n.Theme.isPlaying);
 			Assert.True(Host.StepUntil(() => n.LoadingProgress.gameObject.activeSelf));
 			Assert.True(n.LoadingProgress.value > 0f);
-			Assert.True(Host.StepUntil(() => PlayerLoop.LoadedLevel == "MapIsland"));
-			Assert.Equal("MapIsland-1", PhotonNetwork.room.name);
-			Assert.Equal(0, GlobalScript.LastTeam);
+			Assert.True(Host.StepUntil(() => PlayerLoop.LoadedLevel == BattleScene.Level));
+			Assert.Equal("Training-1", PhotonNetwork.room.name);
+			Assert.Equal(1, GlobalScript.LastTeam);
+			Assert.Equal((byte)1, PhotonNetwork.player.customProperties["Team"]);
+			Assert.Equal("de", PhotonNetwork.player.customProperties["REG"]);
 			Assert.Contains("progress ACHIEVEMENT_ID 100", GooglePlayGames.PlayGamesPlatform.Instance.Reports);
 		}
 	}
@@ -121,7 +137,7 @@ public class BattleMenuTests
 		using (GameServer.Server server = Host.Server())
 		{
 			Host.LoadProfile();
-			NetworkClick n = BuildBattleButton();
+			NetworkClick n = BuildBattleButton(1);
 			n.ButtonState = NetworkClick.ButtonStates.SmallXPsRate;
 			Host.Click(n);
 			Assert.True(n.PopupPanel.gameObject.activeSelf);
@@ -133,14 +149,14 @@ public class BattleMenuTests
 
 			// The cloud refuses the connection after the session was made.
 			PhotonNetwork.RefuseConnections = true;
-			n = BuildBattleButton();
+			n = BuildBattleButton(1);
 			Host.Click(n);
 			Assert.True(Host.StepUntil(() => n.PopupPanel.gameObject.activeSelf));
 			AssertConnectionError(n);
 
 			// The session post fails.
 			System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + Host.FreePort());
-			n = BuildBattleButton();
+			n = BuildBattleButton(1);
 			Host.Click(n);
 			Assert.True(Host.StepUntil(() => n.PopupPanel.gameObject.activeSelf));
 			AssertConnectionError(n);

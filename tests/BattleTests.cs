@@ -4,15 +4,18 @@ using Xunit;
 
 public class BattleTests
 {
-	/// <summary>The training level entered for a team, as NetworkClick enters it, its first frames run.</summary>
+	/// <summary>The training level entered for a team after the loader, as NetworkClick enters it, its first frames run.</summary>
 	public static StartScript Enter(int team = 0)
 	{
 		Host.Fresh();
-		GlobalScript.UserName = "Ann";
-		GlobalScript.REG = "ru";
-		GlobalScript.RoundScores = GlobalScript.MyDepthCounter = 0;
-		GlobalScript.HeliKilledCounter = GlobalScript.SupportKilledCounter = GlobalScript.TankKilledCounter = GlobalScript.TargetsKilledCounter = 0;
-		GlobalScript.LastWinTeam = -1;
+		using (Host.Server()) Host.LoadProfile();
+		return EnterLoaded(team);
+	}
+
+	/// <summary>The training level entered for a team once the profile is loaded, its first frames run.</summary>
+	public static StartScript EnterLoaded(int team = 0)
+	{
+		GlobalScript.MyDepthCounter = 0;
 		GlobalScript.LocalPrefabName = "heli-v1";
 		GlobalScript.LeftCircle = GlobalScript.RightCircle = Vector2.zero;
 		Random.seed = 7;
@@ -47,7 +50,7 @@ public class BattleTests
 		Assert.True(s.MapStatNGUI.gameObject.activeSelf);
 
 		Host.StepUntil(() => false, 60, 0.02f);
-		Assert.Equal("Ann", s.RedTeamNamesLabels[0].text);
+		Assert.Equal("Player1", s.RedTeamNamesLabels[0].text);
 		Assert.Equal(Color.yellow, s.RedTeamNamesLabels[0].color);
 		Assert.Equal("ru", s.RedTeamNamesFlags[0].spriteName);
 		Assert.Equal(Localize.Locales["empty"], s.RedTeamNamesLabels[1].text);
@@ -57,11 +60,11 @@ public class BattleTests
 		UIInput input = s.Chat.transform.Find("Input").GetComponent<UIInput>();
 		input.value = "go left";
 		s.ChatSendToTeam();
-		Assert.EndsWith("[ff6666][Ann]: go left[-]", chat.text);
+		Assert.EndsWith("[ff6666][Player1]: go left[-]", chat.text);
 		Assert.Equal(string.Empty, input.value);
 		input.value = "hello";
 		s.ChatSendToAll();
-		Assert.EndsWith("[ff6666][Ann]: [-][ffffff]hello[-]", chat.text);
+		Assert.EndsWith("[ff6666][Player1]: [-][ffffff]hello[-]", chat.text);
 		string shown = chat.text;
 		s.ChatStringReceived("for blue only", 1);
 		Assert.Equal(shown, chat.text);

@@ -78,7 +78,7 @@ public class CombatTests
 		Assert.Contains(Object.FindObjectsOfType<ParticleEmitter>(), p => p.name == "Wreck(Clone)");
 		Assert.Equal("[EE6666]2[-] : [0066FF]1[-]", BattleScene.Bots.ScoreCard.text);
 		Host.StepUntil(() => s.StatusLabel.text != string.Empty, 5, 0.02f);
-		Assert.Equal("[bd5151]Ann[-] " + Localize.Locales["destroy"] + " [308BF4]BlueArtillery[-]", s.StatusLabel.text);
+		Assert.Equal("[bd5151]Player1[-] " + Localize.Locales["destroy"] + " [308BF4]BlueArtillery[-]", s.StatusLabel.text);
 		Host.StepUntil(() => target == null, 400, 0.02f);
 		Assert.True(target == null);
 

@@ -34,14 +34,7 @@ public class EndRoundTests
 			BattleScene.Register();
 
 			// The player joins a battle from the server list, as in the menu.
-			NetworkClick join = Host.Add<NetworkClick>("Training");
-			join.PopupPanel = Host.Add<UIPanel>("Popup", false);
-			join.PopupStatus = Host.Add<UILabel>("PopupStatus");
-			join.LoadingProgress = Host.Add<UIProgressBar>("Bar");
-			join.Theme = Host.Add<AudioSource>("Theme");
-			join.GUIPanel = Host.Add<UIPanel>("GUI");
-			join.ProgressPanel = Host.Add<UIPanel>("Progress", false);
-			Host.Click(join);
+			Host.Click(BattleMenuTests.BuildBattleButton(0));
 			Assert.True(Host.StepUntil(() => PlayerLoop.LoadedLevel == BattleScene.Level));
 			Assert.Equal(0, GlobalScript.LastTeam);
 			Host.StepUntil(() => false, 3, 0.02f);
@@ -133,7 +126,7 @@ public class EndRoundTests
 			Host.LoadProfile();
 			GameServer.Profile me = server.Store.Profiles[GlobalScript.DeviceID];
 			server.Store.CreateSession(Form(me, "MapID", "0", "Heli", "heli-v1"));
-			StartScript s = BattleTests.Enter();
+			StartScript s = BattleTests.EnterLoaded();
 			BattleScene.EnemyTanks[0].GetComponent<WeaponBotFire>().enabled = false;
 			GameServer.Session session = server.Store.Sessions[me.UserID];
 			GlobalScript.RoundScores = 7;

@@ -187,7 +187,7 @@ public class VehicleTests
 		Assert.Equal(2, System.Array.FindAll(Object.FindObjectsOfType<LocalTimerDestroy>(), t => t.name == "Explosion(Clone)").Length);
 		Assert.Equal(1, GlobalScript.MyDepthCounter);
 		Host.StepUntil(() => s.StatusLabel.text != string.Empty, 5, 0.02f);
-		Assert.Equal("[bd5151]Ann[-] " + Localize.Locales["crashed"], s.StatusLabel.text);
+		Assert.Equal("[bd5151]Player1[-] " + Localize.Locales["crashed"], s.StatusLabel.text);
 		spinning = blades.localRotation;
 		PlayerLoop.Step(0.05f);
 		Assert.Equal(spinning, blades.localRotation);

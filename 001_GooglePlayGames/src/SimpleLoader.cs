@@ -264,7 +264,7 @@ public class SimpleLoader : MonoBehaviour {
                 GlobalScript.LastWinTeam = -1;
                 GlobalScript.LastTeam = -1;
 
-                ExitGames.Client.Photon.Hashtable ht = new ExitGames.Client.Photon.Hashtable() { { "Team", (byte)255 }, { "REG", "ru" }, { "ID", (int)GlobalScript.UserID } };
+                ExitGames.Client.Photon.Hashtable ht = new ExitGames.Client.Photon.Hashtable() { { "Team", (byte)255 }, { "REG", GlobalScript.REG }, { "ID", (int)GlobalScript.UserID } };
                 PhotonNetwork.player.SetCustomProperties(ht);
 
 

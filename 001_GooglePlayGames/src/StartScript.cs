@@ -391,6 +391,7 @@ public class StartScript : Photon.MonoBehaviour {
 			return;
 		}
 		PhotonNetwork.isMessageQueueRunning = true; //Включаем использование RPC вызовов
+		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable() { { "Team", (byte)GlobalScript.LastTeam } });
 
 	}
 

@@ -69,8 +69,6 @@ public static class BattleScene
 	/// <summary>Builds the level's objects, each activated once its fields are set, as a loaded level's are.</summary>
 	static void Build()
 	{
-		// The cloud gives the player the team of the game server's session.
-		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "Team", (byte)GlobalScript.LastTeam }, { "REG", GlobalScript.REG } });
 		EnemyTanks.Clear();
 		EnemyTargets.Clear();
 		TerrainAndWater();
@@ -394,9 +392,6 @@ public static class BattleScene
 		PlayerLoop.Step(0.02f);
 		PhotonNetwork.JoinOrCreateRoom("Training-1", new RoomOptions(), TypedLobby.Default);
 		PlayerLoop.Step(0.02f);
-		// The cloud gives the player the team of the session.
-		PhotonNetwork.player.name = GlobalScript.UserName;
-		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "Team", (byte)team }, { "REG", GlobalScript.REG } });
 		Application.LoadLevel(Level);
 		PlayerLoop.Step(0.02f);
 	}

@@ -31,19 +31,23 @@ public static class Program
 		for (int i = 0; i < 400 && PlayerLoop.LoadedLevel != "MainMenuNew"; i++) Step(1, 0.05f);
 		Console.WriteLine("profile: " + GlobalScript.UserName + ", silver " + GlobalScript.SilverCoins + ", XPs " + GlobalScript.XPs);
 
+		NetworkGamesList list = new GameObject("ServerList").AddComponent<NetworkGamesList>();
+		list.PopupPanel = new GameObject("Popup").AddComponent<UIPanel>();
+		list.PopupStatus = new GameObject("PopupStatus").AddComponent<UILabel>();
+		list.LoadingProgress = new GameObject("Bar").AddComponent<UIProgressBar>();
+		list.Theme = new GameObject("Theme").AddComponent<AudioSource>();
+		list.GUIPanel = new GameObject("GUI").AddComponent<UIPanel>();
+		list.ProgressPanel = new GameObject("Progress").AddComponent<UIPanel>();
 		NetworkClick battle = new GameObject("BattleButton").AddComponent<NetworkClick>();
+		battle.transform.parent = list.transform;
 		battle.MapID = 0;
-		battle.PopupPanel = new GameObject("Popup").AddComponent<UIPanel>();
-		battle.PopupStatus = new GameObject("PopupStatus").AddComponent<UILabel>();
-		battle.LoadingProgress = new GameObject("Bar").AddComponent<UIProgressBar>();
-		battle.Theme = new GameObject("Theme").AddComponent<AudioSource>();
-		battle.GUIPanel = new GameObject("GUI").AddComponent<UIPanel>();
-		battle.ProgressPanel = new GameObject("Progress").AddComponent<UIPanel>();
+		battle.ListController = list;
+		Step(1, 0.05f);
 		battle.SendMessage("OnClick");
 		for (int i = 0; i < 400 && PlayerLoop.LoadedLevel != BattleScene.Level; i++) Step(1, 0.05f);
 		Step(3, 0.02f);
 		StartScript s = BattleScene.Manager;
-		Console.WriteLine("level " + PlayerLoop.LoadedLevel + ", room " + GlobalScript.LastRoomName + ", team " + GlobalScript.LastTeam + ", score card " + BattleScene.Bots.ScoreCard.text);
+		Console.WriteLine("level " + PlayerLoop.LoadedLevel + ", room " + GlobalScript.LastRoomName + ", team " + PhotonNetwork.player.customProperties["Team"] + ", flag " + PhotonNetwork.player.customProperties["REG"] + ", score card " + BattleScene.Bots.ScoreCard.text);
 
 		s.StartLocalPlayer(UnitAbstract.UnitTypes.Tank);
 		UnitAbstract tank = s.LocalPlayer.GetComponent<UnitAbstract>();
