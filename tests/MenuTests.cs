@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,27 +37,44 @@ public class MenuTests
 	class Settings
 	{
 		public ShowSettingsPanelButton Button;
+		public SelectREG Flag;
 	}
 
+	/// <summary>An option of the settings panel, saved under the key when one is given.</summary>
+	static T Option<T>(GameObject parent, string name, string key) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		if (key != null) go.AddComponent<UISavedOption>().keyName = key;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>The menu's settings button and its closed panel, as the level holds them.</summary>
 	static Settings BuildSettings()
 	{
 		ShowSettingsPanelButton b = Host.Add<ShowSettingsPanelButton>("SettingsButton");
 		b.SettingsPanel = Host.Add<UIPanel>("SettingsPanel", false);
-		b.UseAccel = Host.Add<UIToggle>("UseAccel");
-		b.UseJoystic = Host.Add<UIToggle>("UseJoystic");
-		b.LandUseJoystic = Host.Add<UIToggle>("LandUseJoystic");
-		b.LandUseScreenTouch = Host.Add<UIToggle>("LandUseScreenTouch");
-		b.RusLeng = Host.Add<UIToggle>("Rus");
-		b.EngLeng = Host.Add<UIToggle>("Eng");
-		b.REG = Host.Add<UISprite>("REG");
-		b.InvertY = Host.Add<UIToggle>("InvertY");
-		b.AccelSens = Host.Add<UIScrollBar>("AccelSens");
-		b.InputFiltering = Host.Add<UIToggle>("InputFiltering");
-		return new Settings { Button = b };
+		GameObject panel = b.SettingsPanel.gameObject;
+		b.UseAccel = Option<UIToggle>(panel, "UseAccel", null);
+		b.UseJoystic = Option<UIToggle>(panel, "UseJoystic", "GlobalScript.ControlStyle");
+		b.LandUseJoystic = Option<UIToggle>(panel, "LandUseJoystic", null);
+		b.LandUseScreenTouch = Option<UIToggle>(panel, "LandUseScreenTouch", "GlobalScript.LandControlStyle");
+		GameObject language = Option<UIWidget>(panel, "Language", "GlobalScript.Leng").gameObject;
+		b.RusLeng = Option<UIToggle>(language, SystemLanguage.Russian.ToString(), null);
+		b.EngLeng = Option<UIToggle>(language, SystemLanguage.English.ToString(), null);
+		b.REG = Option<UISprite>(panel, "REG", null);
+		b.InvertY = Option<UIToggle>(panel, "InvertY", "GlobalScript.InvertY");
+		b.AccelSens = Option<UIScrollBar>(panel, "AccelSens", "GlobalScript.ControlStyleSens");
+		b.InputFiltering = Option<UIToggle>(panel, "InputFiltering", "GlobalScript.IF");
+		SelectREG flag = Option<SelectREG>(panel, "FlagDe", null);
+		flag.gameObject.AddComponent<UISprite>().spriteName = "de";
+		flag.REG_FLAG = b.REG;
+		flag.Flags_panel = Host.Go("FlagsPanel");
+		return new Settings { Button = b, Flag = flag };
 	}
 
 	[Fact]
-	public void SettingsOpenWhileAKeyIsMissingAndFillFromSavedValuesOrDefaults()
+	public void SettingsOpenWhileAKeyIsMissingAndSaveWhatThePlayerSetsForTheNextStart()
 	{
 		Host.Fresh();
 		Settings s = null;
@@ -71,23 +89,40 @@ public class MenuTests
 			new[] { b.InputFiltering.value, b.InvertY.value, b.UseAccel.value, b.UseJoystic.value, b.LandUseJoystic.value, b.LandUseScreenTouch.value, b.RusLeng.value, b.EngLeng.value });
 		Assert.Equal("ru", b.REG.spriteName);
 
-		PlayerPrefs.SetInt("GlobalScript.IF", 0);
-		PlayerPrefs.SetInt("GlobalScript.InvertY", 0);
-		PlayerPrefs.SetInt("GlobalScript.ControlStyle", 1);
-		PlayerPrefs.SetInt("GlobalScript.LandControlStyle", 0);
-		PlayerPrefs.SetFloat("GlobalScript.ControlStyleSens", 0.4f);
-		PlayerPrefs.SetString("GlobalScript.Leng", "English");
-		PlayerPrefs.SetString("GlobalScript.REG", "de");
-		Host.Click(b);
-		Assert.Equal(new[] { false, false, false, true, true, false, false, true },
-			new[] { b.InputFiltering.value, b.InvertY.value, b.UseAccel.value, b.UseJoystic.value, b.LandUseJoystic.value, b.LandUseScreenTouch.value, b.RusLeng.value, b.EngLeng.value });
-		Assert.Equal(0.4f, b.AccelSens.value);
-		Assert.Equal("de", b.REG.spriteName);
+		// The player steers by joystick, turns input filtering off, sets the sensitivity, picks
+		// English and a region, and closes the panel.
+		b.UseAccel.value = false;
+		b.UseJoystic.value = true;
+		b.InputFiltering.value = false;
+		b.AccelSens.value = 0.75f;
+		b.RusLeng.value = false;
+		b.EngLeng.value = true;
+		Host.Click(s.Flag);
+		b.SettingsPanel.gameObject.SetActive(false);
+		Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { "GlobalScript.ControlStyle", "GlobalScript.LandControlStyle", "GlobalScript.InvertY", "GlobalScript.IF" }.Select(PlayerPrefs.GetInt));
+		Assert.Equal(0.75f, PlayerPrefs.GetFloat("GlobalScript.ControlStyleSens"));
+		Assert.Contains("\"GlobalScript.Leng\":\"English\"", File.ReadAllText(System.Environment.GetEnvironmentVariable("PLAYERPREFS_FILE")));
 
-		// With every key saved, a level load leaves the panel closed.
+		// With every key saved, a level load leaves the panel closed, and the panel shows them.
 		Application.LoadLevel("MainMenuNew");
 		PlayerLoop.Step(0.02f);
-		Assert.False(s.Button.SettingsPanel.gameObject.activeSelf);
+		b = s.Button;
+		Assert.False(b.SettingsPanel.gameObject.activeSelf);
+		Host.Click(b);
+		Assert.Equal(new[] { false, true, false, true, false, true, false, true },
+			new[] { b.InputFiltering.value, b.InvertY.value, b.UseAccel.value, b.UseJoystic.value, b.LandUseJoystic.value, b.LandUseScreenTouch.value, b.RusLeng.value, b.EngLeng.value });
+		Assert.Equal(0.75f, b.AccelSens.value);
+		Assert.Equal("de", b.REG.spriteName);
+
+		// The next start of the game: its loader applies them.
+		PlayerLoop.Reset();
+		using (Host.Server()) Host.LoadProfile();
+		Assert.Equal(-1f, GlobalScript.InvertY);
+		Assert.Equal(1, GlobalScript.AirControlType);
+		Assert.Equal(1, GlobalScript.GroundControlType);
+		Assert.False(GlobalScript.InputFilter);
+		Assert.Equal(25f, GlobalScript.Sens);
+		Assert.Equal(SystemLanguage.English, Localize.SystemLanguage);
 	}
 
 	[Fact]

@@ -1,7 +1,7 @@
-// Replacement for the NGUI user-interface library: widgets, buttons, inputs, panels, cameras,
-// tweens, grids and helpers, with the members the game's scripts use. Nothing is drawn: each keeps
-// the state the scripts set and read. A click is the message OnClick (and OnPress(bool)) sent to
-// the clicked object, as NGUI sends it.
+// Replacement for the NGUI user-interface library: widgets, buttons, inputs, saved options, panels,
+// cameras, tweens, grids and helpers, with the members the game's scripts use. Nothing is drawn:
+// each keeps the state the scripts set and read. A click is the message OnClick (and
+// OnPress(bool)) sent to the clicked object, as NGUI sends it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -73,6 +73,43 @@ public class UIScrollBar : UISlider
 public class UIToggle : MonoBehaviour
 {
 	public bool value;
+}
+
+/// <summary>
+/// Keeps its object's option in the saved settings under keyName: a toggle as 1 or 0, a progress
+/// or scroll bar as its value, otherwise the name of the first checked toggle among its children.
+/// Turned on, it restores the saved value; turned off, it saves the option.
+/// </summary>
+public class UISavedOption : MonoBehaviour
+{
+	public string keyName;
+
+	void OnEnable()
+	{
+		if (!PlayerPrefs.HasKey(keyName)) return;
+		UIToggle toggle = GetComponent<UIToggle>();
+		UIProgressBar bar = GetComponent<UIProgressBar>();
+		if (toggle != null) toggle.value = PlayerPrefs.GetInt(keyName) == 1;
+		else if (bar != null) bar.value = PlayerPrefs.GetFloat(keyName);
+		else
+			foreach (UIToggle child in GetComponentsInChildren<UIToggle>(true))
+				child.value = child.name == PlayerPrefs.GetString(keyName);
+	}
+
+	void OnDisable()
+	{
+		UIToggle toggle = GetComponent<UIToggle>();
+		UIProgressBar bar = GetComponent<UIProgressBar>();
+		if (toggle != null) PlayerPrefs.SetInt(keyName, toggle.value ? 1 : 0);
+		else if (bar != null) PlayerPrefs.SetFloat(keyName, bar.value);
+		else
+		{
+			UIToggle selected = System.Array.Find(GetComponentsInChildren<UIToggle>(true), t => t.value);
+			if (selected == null) return;
+			PlayerPrefs.SetString(keyName, selected.name);
+		}
+		PlayerPrefs.Save();
+	}
 }
 
 public class UIButton : MonoBehaviour
