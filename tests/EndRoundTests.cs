@@ -118,6 +118,36 @@ public class EndRoundTests
 	}
 
 	[Fact]
+	public void ASilverBonusLostToATeammateWhoReportsLaterLeavesTheSilverAtTheShownTotal()
+	{
+		Host.Fresh();
+		using (GameServer.Server server = Host.Server())
+		{
+			Host.LoadProfile();
+			GameServer.Profile me = server.Store.Profiles[GlobalScript.DeviceID];
+			GameServer.Profile bob = server.Store.ProfileOf(new Dictionary<string, string> { { "DeviceID", "bob" } });
+			GameServer.Profile carl = server.Store.ProfileOf(new Dictionary<string, string> { { "DeviceID", "carl" } });
+			foreach (GameServer.Profile p in new[] { me, carl, bob })
+				server.Store.CreateSession(Form(p, "MapID", "1", "Heli", "heli-v1"));
+			long silver = me.Silver;
+
+			// The player reports first, best of the team so far; the better teammate bob reports after.
+			server.Store.UpdateSession(Figures(me, "MapIsland-1", 10, 0, 1, 0));
+			server.Store.UpdateSession(Figures(bob, "MapIsland-1", 50, 0, 0, 0));
+			GlobalScript.LastRoomName = "MapIsland-1";
+			GlobalScript.LastTeam = 0;
+			EndRoundScene.Register();
+			Application.LoadLevel(EndRoundScene.Level);
+			PlayerLoop.Step(0.05f);
+			EndRoundWin r = EndRoundScene.Results;
+			Assert.True(Host.StepUntil(() => r.GRID.gameObject.activeSelf));
+			Assert.False(r.BestPlayerLabel.gameObject.activeSelf);
+			Assert.Equal("[EAAB22]=[-] 150 {S}", r.TotalLabel.text);
+			Assert.Equal(silver + 150, me.Silver);
+		}
+	}
+
+	[Fact]
 	public void TheRoundFiguresReachTheServerEachPingAndAtOnceAfterADeath()
 	{
 		Host.Fresh();

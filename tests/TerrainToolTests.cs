@@ -33,6 +33,15 @@ public class TerrainToolTests
 		Assert.True(tc.generateDone);
 		Assert.False(tc.generate);
 		Assert.Equal(2, tc.prelayers[0].count_terrain);
+
+		// A range that ends at the hill's height (0.5) leaves the hill out: no tree, no grass.
+		Host.Fresh();
+		tc = TerrainSetup.Composer(true);
+		tc.filter[1].range_end = 0.5f;
+		TerrainSetup.Generate(tc);
+		Assert.Equal(0, Placed(tc, 0, 1));
+		Assert.Equal(0, Placed(tc, 1, 0));
+		Assert.False(tc.generate);
 	}
 
 	static Mesh MeshOf(string name)

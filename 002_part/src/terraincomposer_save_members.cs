@@ -263,17 +263,17 @@ public partial class terraincomposer_save
 	}
 
 	/// <summary>
-	/// Applies one filter to the current cell: a height or slope in the filter's range gives the
-	/// filter value its place in the range; outside the range the strength drops to 0.
+	/// Applies one filter to the current cell: a height or slope in the filter's range, from its
+	/// start up to but not including its end, gives the filter value its place in the range, below
+	/// 1 so that it picks one of the layer's objects; elsewhere the strength drops to 0.
 	/// </summary>
 	public virtual void calc_filter_value(filter_class filter1, float y, float x)
 	{
 		var value = filter1.type == filter_type_enum.Height ? height : degree;
-		var span = filter1.range_end - filter1.range_start;
-		if (value < filter1.range_start || value > filter1.range_end)
+		if (value < filter1.range_start || value >= filter1.range_end)
 			filter_strength = 0;
 		else
-			filter_value = span > 0 ? (value - filter1.range_start) / span : 1;
+			filter_value = (value - filter1.range_start) / (filter1.range_end - filter1.range_start);
 	}
 
 	/// <summary>Readies the object's nested prelayer for the area around the placed object: a fresh scan, turned by the object's rotation only when set so.</summary>

@@ -315,21 +315,26 @@ namespace GameServer
 
 		/// <summary>
 		/// The player's round ends: its figures join the room's results, the battle session is closed,
-		/// and the profile gets the round's scores as XPs and its coins as silver.
+		/// and the profile gets the round's scores as XPs and its coins as silver. Best in the team is
+		/// decided again over the team's rows, and a teammate whose coins change with it gets the
+		/// difference, so each player's silver stays the total that its results show.
 		/// </summary>
 		void EndRound(Profile p, Session s, int winner)
 		{
 			List<Result> rows;
 			if (!Results.TryGetValue(s.Room, out rows)) Results[s.Room] = rows = new List<Result>();
 			rows.RemoveAll(r => r.Player == p);
-			Result result = new Result { Player = p, Round = s, WinTeam = winner, Premium = p.Premium == 1 };
-			rows.Add(result);
+			rows.Add(new Result { Player = p, Round = s, WinTeam = winner, Premium = p.Premium == 1 });
 			foreach (Result r in rows)
-				r.Best = r.Round.Team == s.Team ? !rows.Exists(o => o.Round.Team == r.Round.Team && o.Round.Scores > r.Round.Scores) : r.Best;
-			result.Coins = Coins(result);
+			{
+				if (r.Round.Team != s.Team) continue;
+				r.Best = !rows.Exists(o => o.Round.Team == r.Round.Team && o.Round.Scores > r.Round.Scores);
+				long coins = Coins(r);
+				r.Player.Silver += coins - r.Coins;
+				r.Coins = coins;
+			}
 			Sessions.Remove(p.UserID);
 			p.XPs += s.Scores;
-			p.Silver += result.Coins;
 		}
 
 		/// <summary>Kills times costs, then half again for the best in the team, half again for a victory, double with premium, less the deaths; never below zero.</summary>
