@@ -61,6 +61,19 @@ public class BattleMenuTests
 			PlayerLoop.Step(0.05f);
 			Assert.Equal(Localize.Locales["In combat without a premium account"], s.PremiumInfo.text);
 
+			// A click whose request fails, the network down: once the server answers again, both buttons are back.
+			string url = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			foreach (System.Action click in new System.Action[] { s.CancelGameOnClick, s.ResumeGameOnClick })
+			{
+				System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + Host.FreePort());
+				click();
+				Host.StepUntil(() => false, 40);
+				Assert.False(s.ResumeGameButton.activeSelf || s.CancelGameButton.activeSelf);
+				System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+				Assert.True(Host.StepUntil(() => s.ResumeGameButton.activeSelf && s.CancelGameButton.activeSelf));
+			}
+			Assert.Single(server.Store.Sessions);
+
 			s.ResumeGameOnClick();
 			Assert.False(s.ResumeGameButton.activeSelf || s.CancelGameButton.activeSelf);
 			Assert.True(Host.StepUntil(() => PlayerLoop.LoadedLevel == "MapIsland"));

@@ -98,6 +98,11 @@ public class BattleTests
 		StartScript s = Enter();
 		UnitAbstract bot = BattleScene.FriendlyTank;
 		Vector3 where = bot.transform.position;
+		// The team has no support bot to take over: the player stays on the map.
+		s.StartLocalPlayer(UnitAbstract.UnitTypes.Support);
+		Assert.True(s.LocalPlayer == null);
+		Assert.False(s.HUDNGUI.enabled);
+		Assert.True(s.MapStatNGUI.gameObject.activeSelf);
 		s.StartLocalPlayer(UnitAbstract.UnitTypes.Tank);
 		PlayerLoop.Step(0.02f);
 		Assert.True(bot == null);

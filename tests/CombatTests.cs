@@ -89,6 +89,14 @@ public class CombatTests
 		Assert.True(s.FriendlyFireWarningGO.activeSelf);
 		Host.StepUntil(() => false, 300, 0.02f);
 		Assert.False(s.FriendlyFireWarningGO.activeSelf);
+
+		// A kill replayed for a late joiner, the killer's unit long gone: the feed names its player and the unit dies.
+		PhotonPlayer bob = PhotonNetwork.AddPlayer("Bob");
+		bob.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "Team", (byte)0 }, { "REG", "de" } });
+		UnitAbstract other = BattleScene.EnemyTargets[1];
+		other.photonView.RPC("UnitDestroyed", PhotonTargets.AllBuffered, -1, bob.ID, (int)UnitAbstract.DestroyBy.Killed, other.photonView.viewID, bob.ID * 1000 + 1, 0);
+		Assert.False(other.IsLive);
+		Assert.Equal("[bd5151]Bob[-] " + Localize.Locales["destroy"] + " [308BF4]BlueArtillery2[-]", s.StatusLinesStack.Peek());
 	}
 
 	[Fact]

@@ -100,7 +100,7 @@ public class EndRoundTests
 			GlobalScript.XPsRate = 3;
 			EndRoundScene.Register();
 			Application.LoadLevel(EndRoundScene.Level);
-			Host.StepUntil(() => false, 20, 0.05f);
+			Host.StepUntil(() => false, 40, 0.05f);
 			Assert.False(EndRoundScene.Results.GRID.gameObject.activeSelf);
 			Assert.True(server.Requests.FindAll(q => q.StartsWith("RoundResults.aspx")).Count >= 2);
 

@@ -42,6 +42,20 @@ public class LoaderTests
 			LoaderScene.Build();
 			Assert.True(Host.StepUntil(() => PlayerLoop.RequestedLevel == "MainMenuNew"));
 			Assert.NotNull(GooglePlayDownloader.GetMainOBBPath(GooglePlayDownloader.GetExpansionFilePath()));
+
+			// The fetched file cannot be opened: the error shows with Repeat and Exit, and Repeat loads the profile.
+			Host.Fresh();
+			string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
+			System.Environment.SetEnvironmentVariable("OBB_FOLDER", folder);
+			SimpleLoader loader = LoaderScene.Build();
+			PlayerLoop.Step(0.05f);
+			string obb = GooglePlayDownloader.GetMainOBBPath(folder);
+			System.IO.File.Delete(obb);
+			System.IO.File.CreateSymbolicLink(obb, obb + ".missing");
+			Assert.True(Host.StepUntil(() => loader.RepeatButton.activeSelf, 40));
+			AssertError(loader);
+			loader.StartGetInfo();
+			Assert.True(Host.StepUntil(() => PlayerLoop.RequestedLevel == "MainMenuNew"));
 		}
 	}
 
@@ -84,8 +98,10 @@ public class LoaderTests
 		{
 			SimpleLoader loader = LoaderScene.Build();
 			Assert.True(Host.StepUntil(() => loader.UpdateGame.activeSelf));
-			Host.StepUntil(() => false, 10);
+			// The prompt stays past the loader's time-out.
+			Host.StepUntil(() => false, 200, 0.1f);
 			Assert.Equal(Localize.Locales["YourVersionOfTheGameIsOutdatedTryToUpdateTheGame"], loader.Status.text);
+			Assert.False(loader.RepeatButton.activeSelf);
 			Assert.Null(PlayerLoop.RequestedLevel);
 			Assert.Null(GlobalScript.HeliConfig);
 		}

@@ -9,6 +9,8 @@ public class VehicleTests
 	public void TheTankDrivesTurnsTiltsAimsAndIsStoppedByABlock()
 	{
 		StartScript s = BattleTests.Enter();
+		// This tank's prefab has no tower-rotating sound.
+		PhotonNetwork.Prefabs["t-80-v1"].GetComponent<TankUnitAbstract>().TankSounds.TowerRotating = null;
 		s.StartLocalPlayer(UnitAbstract.UnitTypes.Tank);
 		PlayerLoop.Step(0.02f);
 		TankUnitAbstract tank = s.LocalPlayer.GetComponent<TankUnitAbstract>();

@@ -32,6 +32,7 @@ public class ChangePlayerNameButton : MonoBehaviour {
         else
         {
 			ProgressPanel.enabled=false;
+			this.gameObject.GetComponent<UIButton>().isEnabled=true;
 			StatusLabel.text = Localize.Locales["ErrorLoadingGameProfileHavingProblemsConnectingToInternet"];
         	StatusPanel.SetActive(true);
         }

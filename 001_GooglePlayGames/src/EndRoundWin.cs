@@ -94,8 +94,8 @@ public class EndRoundWin : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("RoomName", GlobalScript.LastRoomName);
 
-        // Repeats the POST until a reply arrives without error; nothing after the loop runs before
-        // that.
+        // Repeats the POST, a second apart, until a reply arrives without error; nothing after the
+        // loop runs before that.
         bool Retry = true;
         while (Retry)
         {
@@ -163,7 +163,10 @@ public class EndRoundWin : MonoBehaviour
                 }
             }
             else
+            {
                 Retry = true;
+                yield return new WaitForSeconds(1f);
+            }
         }
         BlueTeam = TBlue.ToArray();
         RedTeam = TRed.ToArray();
@@ -304,17 +307,21 @@ public class EndRoundWin : MonoBehaviour
         // Started by name, so renaming LoadResults means updating this string.
         StartCoroutine("LoadResults");
 
-        // Runs alongside LoadResults. These achievements are reported on every successful sign-in,
-        // whatever the round's result.
+        // Runs alongside LoadResults. On a successful sign-in the player's team counts a round, and
+        // a win when that team won.
         PlayGamesPlatform.Instance.Authenticate(delegate(bool success)
         {
             if (success)
             {
                 PlayGamesPlatform.Instance.ReportProgress("ACHIEVEMENT_DIRTY_HUNTER_ID", 100.0, null);
-                PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_RED_DILETTANTE_ID", 1, null);
-                PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_BLUE_DILETTANTE_ID", 1, null);
-                PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_RED_WINNER_ID", 1, null);
-                PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_BLUE_WINNER_ID", 1, null);
+                if (GlobalScript.LastTeam == 0)
+                    PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_RED_DILETTANTE_ID", 1, null);
+                if (GlobalScript.LastTeam == 1)
+                    PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_BLUE_DILETTANTE_ID", 1, null);
+                if (GlobalScript.LastTeam == 0 && GlobalScript.LastWinTeam == 0)
+                    PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_RED_WINNER_ID", 1, null);
+                if (GlobalScript.LastTeam == 1 && GlobalScript.LastWinTeam == 1)
+                    PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_BLUE_WINNER_ID", 1, null);
                 // ACE is reported only when GlobalScript.XPsRate exceeds 2.
                 if (GlobalScript.XPsRate > 2)
                     PlayGamesPlatform.Instance.ReportProgress("ACHIEVEMENT_ACE_ID", 100.0, null);

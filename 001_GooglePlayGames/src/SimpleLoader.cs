@@ -61,6 +61,14 @@ public class SimpleLoader : MonoBehaviour {
                 StartTimeOut = true;
                 StartGetInfo();                
             }
+            else
+            {
+                StartTimeOut = true;
+                ProgressRotor.SetActive(false);
+                RepeatButton.SetActive(true);
+                ExitButton.SetActive(true);
+                Status.text = Localize.Locales["ErrorLoadingGameProfileHavingProblemsConnectingToInternet"];
+            }
         }
         else
         {
@@ -197,6 +205,7 @@ public class SimpleLoader : MonoBehaviour {
             {
                 Status.text = Localize.Locales["YourVersionOfTheGameIsOutdatedTryToUpdateTheGame"];
                 UpdateGame.SetActive(true);
+                StartTimeOut = false;
             }
             else
             {

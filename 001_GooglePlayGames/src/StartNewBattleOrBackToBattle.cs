@@ -116,6 +116,11 @@ public class StartNewBattleOrBackToBattle : MonoBehaviour {
 
             PhotonNetwork.LoadLevel("SimpleLoader");
         }
+        else
+        {
+            BattleMayExist = true;
+            NeedRetry = true;
+        }
     }
 
     public void CancelGameOnClick()
@@ -170,6 +175,11 @@ public class StartNewBattleOrBackToBattle : MonoBehaviour {
 						
 						PhotonNetwork.ConnectUsingSettings(GlobalScript.GameVersionConnectionString);
 						
+		}
+		else
+		{
+			BattleMayExist = true;
+			NeedRetry = true;
 		}
     }
 

@@ -525,9 +525,9 @@ public class StartScript : Photon.MonoBehaviour {
 						UnitPosition.y = WaterLevel;
 					UnitPosition.y +=20;
 					int cnt = Physics.OverlapSphere(UnitPosition,6f).Length;
-					if(cnt==0)
+					if(cnt!=0)
 					{
-						CheckBaseGeneration = false;
+						CheckBaseGeneration = true;
 					}
 				}
 
@@ -594,6 +594,11 @@ public class StartScript : Photon.MonoBehaviour {
 				}
 			}
 
+			if(LocalPlayer == null)
+			{
+				StartMenu();
+				return;
+			}
 			LocalPlayer.name = "LocalPlayer";
 			foreach(Transform Tr in LocalPlayer.GetComponentsInChildren<Transform>(true))
 			{

@@ -533,25 +533,25 @@ public class Tolkatel4: TankUnitAbstract
 						// At a restricted limit the tower sound stops even while input is held.
 						if (TankTurretPhysics.LocalTowerRotation != TankTurretPhysics.MaxTowerRotation && TankTurretPhysics.LocalTowerRotation != TankTurretPhysics.MinTowerRotation)
 						{
-							if (!TankSoundsTowerRotatingisPlaying)
+							if (!TankSoundsTowerRotatingisPlaying && TankSounds.TowerRotating != null)
 							{
 								TankSounds.TowerRotating.Play();
 								TankSoundsTowerRotatingisPlaying = true;
 							}
 						}
-						else
+						else if (TankSounds.TowerRotating != null)
 						{
 							TankSounds.TowerRotating.Stop();
 							TankSoundsTowerRotatingisPlaying = false;
 						}
 					}
-					else if (!TankSoundsTowerRotatingisPlaying)
+					else if (!TankSoundsTowerRotatingisPlaying && TankSounds.TowerRotating != null)
 					{
 						TankSounds.TowerRotating.Play();
 						TankSoundsTowerRotatingisPlaying = true;
 					}
 				}
-				else
+				else if (TankSounds.TowerRotating != null)
 				{
 					TankSounds.TowerRotating.Stop();
 					TankSoundsTowerRotatingisPlaying = false;

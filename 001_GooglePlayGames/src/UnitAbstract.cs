@@ -221,7 +221,8 @@ public abstract class UnitAbstract : Photon.MonoBehaviour
 			&& !PhotonView.Find (KillerUnitViewID).isSceneView) 
 		{
 			
-			this.StartScript.LocalPlayer.GetComponent<UnitAbstract>().UnitWeapons[WeaponIndex].ButtonInstance.GetComponent<WeaponAbstract>().AddStar();
+			if (this.StartScript.LocalPlayer && this.StartScript.LocalPlayer.GetComponent<UnitAbstract>().UnitWeapons[WeaponIndex].ButtonInstance)
+				this.StartScript.LocalPlayer.GetComponent<UnitAbstract>().UnitWeapons[WeaponIndex].ButtonInstance.GetComponent<WeaponAbstract>().AddStar();
 			
 			
 			if (UnitType == UnitTypes.Helicopter) GlobalScript.HeliKilledCounter++;
@@ -281,7 +282,7 @@ public abstract class UnitAbstract : Photon.MonoBehaviour
 		string KillerOwnerTeamString2 = "";
 		string KillerOwnerName = "";
 
-		if (PhotonViewKillerUnit.isSceneView || PhotonViewKillerUnit.gameObject.GetComponent<UnitAbstract>().IsBot){
+		if (PhotonViewKillerUnit != null && (PhotonViewKillerUnit.isSceneView || PhotonViewKillerUnit.gameObject.GetComponent<UnitAbstract>().IsBot)){
 			UnitAbstract PhotonViewKillerUnit2 = PhotonViewKillerUnit.gameObject.GetComponent<UnitAbstract>();
 			if(PhotonViewKillerUnit2){
 				KillerOwnerName = PhotonViewKillerUnit2.UnitName;
@@ -295,7 +296,7 @@ public abstract class UnitAbstract : Photon.MonoBehaviour
 				}
 			}
 			
-		} else {
+		} else if (PhotonPlayer.Find(WeaponOwnerActorID) != null) {
 			PhotonPlayer PhotonViewKillerUnit3 = PhotonPlayer.Find(WeaponOwnerActorID);
 			
 			if((byte)PhotonViewKillerUnit3.customProperties["Team"]==0){		

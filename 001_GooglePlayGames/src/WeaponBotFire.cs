@@ -77,8 +77,7 @@ public class WeaponBotFire: Photon.MonoBehaviour {
 
 			_TimeBeforeFire+=TimeBetweenFire;
 			_CurAmmoInClip--; 
-			// Always reports weapon index 0, whatever WeaponeIndex is.
-			Unit.photonView.RPC("OnFire",PhotonTargets.All, new object[]{0,Unit.photonView.viewID});//RPC   FIRE
+			Unit.photonView.RPC("OnFire",PhotonTargets.All, new object[]{WeaponeIndex,Unit.photonView.viewID});//RPC   FIRE
 			if(FireFromAllStartPoints){
 				//Create all bullets
 

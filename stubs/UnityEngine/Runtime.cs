@@ -317,7 +317,15 @@ namespace UnityEngine
 		{
 			if (!url.StartsWith("file://")) return new WWW(url);
 			string path = url.Substring("file://".Length);
-			return File.Exists(path) ? new WWW(url, string.Empty, null) : new WWW(url, string.Empty, "Couldn't open file " + path);
+			try
+			{
+				File.ReadAllBytes(path);
+				return new WWW(url, string.Empty, null);
+			}
+			catch (IOException)
+			{
+				return new WWW(url, string.Empty, "Couldn't open file " + path);
+			}
 		}
 	}
 }
