@@ -42,6 +42,16 @@ public class TerrainToolTests
 		Assert.Equal(0, Placed(tc, 0, 1));
 		Assert.Equal(0, Placed(tc, 1, 0));
 		Assert.False(tc.generate);
+
+		// A rock curve at 1 picks the last rock; a tree with a fixed x scale still opens its grass area.
+		Host.Fresh();
+		tc = TerrainSetup.Composer(true);
+		tc.prelayers[0].layer[0].object_output.object_value.curve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+		tc.prelayers[0].layer[1].object_output.@object[0].scale_end = new Vector3(1f, 1.1f, 1.1f);
+		TerrainSetup.Generate(tc);
+		Assert.Equal(199, Placed(tc, 0, 0));
+		Assert.Equal(25, Placed(tc, 1, 0));
+		Assert.False(tc.generate);
 	}
 
 	static Mesh MeshOf(string name)

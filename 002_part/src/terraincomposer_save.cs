@@ -24,7 +24,7 @@ public partial class terraincomposer_save : MonoBehaviour
 		while (prelayer3.counter_y >= prelayer3.y - generate_speed * prelayer.prearea.step.y)
 		{
 			generate_call_time = Time.realtimeSinceStartup;
-			var row = prelayer3.y;
+			var row = prelayer3.counter_y;
 			if (prelayer3.counter_y < prelayer3.prearea.area.yMin)
 			{
 				// A nested area is finished, so return to the prelayer that opened it. Its saved y
@@ -144,8 +144,8 @@ public partial class terraincomposer_save : MonoBehaviour
 					if (subfilter_value*current_layer.strength*filter_strength <= 0) continue;					//if no color or alpha, calculate next layer
 				
 					// The curve maps filter_value to a fraction of the object list. For example,
-					// 0.5 with 4 objects picks index 2.
-					var prototype_id = (int)(current_layer.object_output.object_value.curve.Evaluate(filter_value) * current_layer.object_output.@object.Count);
+					// 0.5 with 4 objects picks index 2, and 1 picks the last object.
+					var prototype_id = Mathf.Min((int)(current_layer.object_output.object_value.curve.Evaluate(filter_value) * current_layer.object_output.@object.Count), current_layer.object_output.@object.Count - 1);
 				   object_class object1 = current_layer.object_output.@object[prototype_id];
 					// The seed comes from position and layer index, so regenerating the same area
 					// gives the same placement. Any zero coordinate would zero the product, so
@@ -203,9 +203,9 @@ public partial class terraincomposer_save : MonoBehaviour
 				   // xPos is where scale.x fell in its range and drives y and z in proportion. For
 				   // example, with x range 1..3 and scale.x 2, xPos is 0.5. With y range 1..5 and
 				   // unlink_y 0, y is exactly 3. With unlink_y 0.5, y is drawn from 2.5..3.5,
-				   // clamped to 1..5.
+				   // clamped to 1..5. A fixed x scale (range 0) gives xPos 0.
 				   var si = scale.x - object1.scale_start.x;
-				   var xPos = si/s_x;
+				   var xPos = s_x != 0 ? si/s_x : 0;
 				   
 				   var s_y = object1.scale_end.y - object1.scale_start.y;
 				   var scale_noise_y = s_y * xPos  - object1.unlink_y * si + object1.scale_start.y;
@@ -437,9 +437,8 @@ public partial class terraincomposer_save : MonoBehaviour
       	for (n = 0; n < resolution; n++)
          {
          	vertices[index_vertices] = new Vector3(n * space_x, preterrain1.terrain.terrainData.GetHeight(n,m), m * space_z);
-         	// UVs use n/resolution, so the last column reaches (resolution-1)/resolution. For
-         	// example, at 33 that is 32/33.
-         	uvs[index_vertices++] = new Vector2(n * 1f/resolution, m * 1f/resolution);
+         	// UVs use n/(resolution-1), so the last column reaches 1.
+         	uvs[index_vertices++] = new Vector2(n * 1f/(resolution-1), m * 1f/(resolution-1));
          }
       }
       
