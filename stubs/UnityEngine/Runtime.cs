@@ -312,14 +312,14 @@ namespace UnityEngine
 		/// <summary>Escapes a string for a URL or form: spaces become '+', other reserved characters %XX.</summary>
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
 
-		/// <summary>Reads a file:// URL at once; other URLs are requested as usual.</summary>
+		/// <summary>Opens a file:// URL at once, an error when it cannot be opened; other URLs are requested as usual.</summary>
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
 			if (!url.StartsWith("file://")) return new WWW(url);
 			string path = url.Substring("file://".Length);
 			try
 			{
-				File.ReadAllBytes(path);
+				File.OpenRead(path).Dispose();
 				return new WWW(url, string.Empty, null);
 			}
 			catch (IOException)
