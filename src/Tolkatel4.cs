@@ -27,7 +27,7 @@ public class Tolkatel4: TankUnitAbstract
 		}
 	};
 	
-	internal Tolkatel4.networkState[] stateBuffer = new Tolkatel4.networkState[10];
+	internal networkState[] stateBuffer = new networkState[10];
 	
 	internal int stateCount = 0;
 	
@@ -56,7 +56,7 @@ public class Tolkatel4: TankUnitAbstract
 		if (photonView.isMine && !IsBot)
 		{
 			CurrentCameraIndex = 0;
-			Camera.main.transform.GetComponent<HeliMoothCamera>().Target = base.transform;
+			Camera.main.transform.GetComponent<HeliMoothCamera>().Target = transform;
 			Camera.main.fieldOfView = UnitCamerasSettings[CurrentCameraIndex].FOV;
 			Camera.main.transform.GetChild(0).GetComponent<Camera>().fieldOfView = UnitCamerasSettings[CurrentCameraIndex].FOV;
 			Camera.main.transform.GetComponent<HeliMoothCamera>().AngleLerpAmmount = UnitCamerasSettings[CurrentCameraIndex].AngleLerpAmmount;
@@ -72,22 +72,22 @@ public class Tolkatel4: TankUnitAbstract
 			Camera.main.transform.GetComponent<HeliMoothCamera>().RayCast = UnitCamerasSettings[CurrentCameraIndex].RayCast;
 			if (CameraSigh)
 			{
-				Camera camera = NGUITools.FindCameraForLayer(CameraSignCameraLayerIndex);
-				GameObject gameObject = camera.gameObject;
-				UIAnchor component = gameObject.GetComponent<UIAnchor>();
-				if (component != null)
+				Camera uiCamera = NGUITools.FindCameraForLayer(CameraSignCameraLayerIndex);
+				GameObject signParent = uiCamera.gameObject;
+				UIAnchor anchor = signParent.GetComponent<UIAnchor>();
+				if (anchor != null)
 				{
-					gameObject = component.gameObject;
+					signParent = anchor.gameObject;
 				}
 				
 				CameraSignInstance = Instantiate(CameraSigh) as GameObject;
-				Transform transform = CameraSignInstance.transform;
+				Transform signTransform = CameraSignInstance.transform;
 				// The sign is reset to the parent's origin with unit scale so it starts aligned
 				// with the UI camera.
-				transform.parent = gameObject.transform;
-				transform.localPosition = Vector3.zero;
-				transform.localRotation = Quaternion.identity;
-				transform.localScale = Vector3.one;
+				signTransform.parent = signParent.transform;
+				signTransform.localPosition = Vector3.zero;
+				signTransform.localRotation = Quaternion.identity;
+				signTransform.localScale = Vector3.one;
 				CameraSignInstanceSprite = CameraSignInstance.GetComponent<UISprite>();
 				mGameCam = NGUITools.FindCameraForLayer(0);
 				mUICam = NGUITools.FindCameraForLayer(CameraSignCameraLayerIndex);
@@ -102,21 +102,21 @@ public class Tolkatel4: TankUnitAbstract
 		TankTurretPhysics.StartBarelLocalPosition = TankTurretPhysics.Barrel.localPosition;
 		// Wheel spin is applied on top of these start orientations, so they must be captured
 		// before any spin is applied.
-		foreach (TankWheelStruct current in LeftWheels)
+		foreach (TankWheelStruct wheel in LeftWheels)
 		{
-			current.StartOrientation = current.Wheel.transform.localRotation;
+			wheel.StartOrientation = wheel.Wheel.transform.localRotation;
 		}
-		foreach (TankWheelStruct current2 in RightWheels)
+		foreach (TankWheelStruct wheel in RightWheels)
 		{
-			current2.StartOrientation = current2.Wheel.transform.localRotation;
+			wheel.StartOrientation = wheel.Wheel.transform.localRotation;
 		}
 		SetToTerrain();
 		// Seeds the history with the spawn pose so a collision on the first frames has a pose to
 		// return to.
 		TankBodyPhysics.LastPositionRotations.Add(new LastPositionRotation
 		{
-			LastPosition = base.transform.position,
-			LastRotation = base.transform.rotation,
+			LastPosition = transform.position,
+			LastRotation = transform.rotation,
 			LastYRot = TankBodyPhysics.AxisYRot
 		});
 	}
@@ -128,17 +128,17 @@ public class Tolkatel4: TankUnitAbstract
 		// Terrain sampling takes coordinates normalized to 0..1 across the terrain. Example:
 		// terrain at x = 0 with size 1000 and the unit at x = 250 gives 0.25. The sampled height
 		// is local to the terrain, so the terrain's own y is added.
-		height = T.terrainData.GetInterpolatedHeight((base.transform.position.x - T.transform.position.x) / T.terrainData.size.x, (base.transform.position.z - T.transform.position.z) / T.terrainData.size.z) + T.transform.position.y;
-		normal = T.terrainData.GetInterpolatedNormal((base.transform.position.x - T.transform.position.x) / T.terrainData.size.x, (base.transform.position.z - T.transform.position.z) / T.terrainData.size.z);
+		height = T.terrainData.GetInterpolatedHeight((transform.position.x - T.transform.position.x) / T.terrainData.size.x, (transform.position.z - T.transform.position.z) / T.terrainData.size.z) + T.transform.position.y;
+		normal = T.terrainData.GetInterpolatedNormal((transform.position.x - T.transform.position.x) / T.terrainData.size.x, (transform.position.z - T.transform.position.z) / T.terrainData.size.z);
 		TankBodyPhysics.curnormal = Quaternion.FromToRotation(Vector3.up, normal);
 		NeedRotation = TankBodyPhysics.curnormal;
 		// The terrain tilt is applied after the yaw, so the unit turns about the slope's normal,
 		// not the world up.
-		base.transform.rotation = NeedRotation * Quaternion.AngleAxis(TankBodyPhysics.AxisYRot, Vector3.up);
-		Vector3 position = base.transform.position;
+		transform.rotation = NeedRotation * Quaternion.AngleAxis(TankBodyPhysics.AxisYRot, Vector3.up);
+		Vector3 position = transform.position;
 		position.y = height;
 		position += TankBodyPhysics.TerrainOffest;
-		base.transform.position = position;
+		transform.position = position;
 	}
 	
 	public override void SetupControls()
@@ -183,8 +183,8 @@ public class Tolkatel4: TankUnitAbstract
 			OnCollisionStayed = true;
 			if (TankBodyPhysics.LastPositionRotations.Count > 1)
 			{
-				base.transform.position = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 2].LastPosition;
-				base.transform.rotation = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 2].LastRotation;
+				transform.position = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 2].LastPosition;
+				transform.rotation = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 2].LastRotation;
 				TankBodyPhysics.AxisYRot = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 2].LastYRot;
 				if (TankBodyPhysics.LastPositionRotations.Count > 1)
 				{
@@ -192,15 +192,13 @@ public class Tolkatel4: TankUnitAbstract
 				}
 				else
 				{
-					photonView.RPC("UnitDestroyed", PhotonTargets.All, new object[]
-					{
+					photonView.RPC("UnitDestroyed", PhotonTargets.All,
 						(photonView.owner != null) ? photonView.owner.ID : -1,
 						collision.gameObject.GetPhotonView().owner.ID,
-						1,
+						(int)DestroyBy.Killed,
 						photonView.viewID,
 						collision.gameObject.GetPhotonView().viewID,
-						0
-					});
+						0);
 					if (!photonView.isSceneView)
 					{
 						StartScript.LastKillerAbstractUnit = null;
@@ -223,8 +221,8 @@ public class Tolkatel4: TankUnitAbstract
 			OnCollisionStayed = true;
 			if (TankBodyPhysics.LastPositionRotations.Count > 0)
 			{
-				base.transform.position = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 1].LastPosition;
-				base.transform.rotation = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 1].LastRotation;
+				transform.position = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 1].LastPosition;
+				transform.rotation = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 1].LastRotation;
 				TankBodyPhysics.AxisYRot = TankBodyPhysics.LastPositionRotations[TankBodyPhysics.LastPositionRotations.Count - 1].LastYRot;
 			}
 			TankBodyPhysics.CurrentSpeed = 0f;
@@ -257,44 +255,43 @@ public class Tolkatel4: TankUnitAbstract
 		{
 			return;
 		}
-		double num = PhotonNetwork.time;
-		double num2 = num - (double)InterpolationBackTime;
+		double interpolationTime = PhotonNetwork.time - InterpolationBackTime;
 		// Runs only when the newest state is later than the render time; otherwise the newest
 		// state is applied as is, with no extrapolation.
-		if (stateBuffer[0].Timestamp > num2)
+		if (stateBuffer[0].Timestamp > interpolationTime)
 		{
 			for (int i = 0; i < stateCount; i++)
 			{
 				// Takes the first state at or before the render time, or the oldest one held if
 				// none is that old, and blends toward the next newer state.
-				if (stateBuffer[i].Timestamp <= num2 || i == stateCount - 1)
+				if (stateBuffer[i].Timestamp <= interpolationTime || i == stateCount - 1)
 				{
-					Tolkatel4.networkState networkState = stateBuffer[i];
-					Tolkatel4.networkState networkState2 = stateBuffer[Mathf.Max(i - 1, 0)];
-					double num3 = networkState2.Timestamp - networkState.Timestamp;
+					networkState olderState = stateBuffer[i];
+					networkState newerState = stateBuffer[Mathf.Max(i - 1, 0)];
+					double length = newerState.Timestamp - olderState.Timestamp;
 					float t = 0f;
 					// Guards against two states sharing a timestamp. Example: states at 10.0 and
 					// 10.1 with render time 10.05 give t = 0.5.
-					if (num3 > 0.0001)
+					if (length > 0.0001)
 					{
-						t = (float)((num2 - networkState.Timestamp) / num3);
+						t = (float)((interpolationTime - olderState.Timestamp) / length);
 					}
 					// Unity's Lerp and Slerp clamp t to 0..1, so when even the oldest state is
 					// newer than the render time, t is negative and the oldest pose is held.
-					base.transform.position = Vector3.Lerp(networkState.Position, networkState2.Position, t);
-					base.transform.rotation = Quaternion.Slerp(networkState.Rotation, networkState2.Rotation, t);
-					TankTurretPhysics.LocalTurretBaseRotation = Mathf.Lerp(networkState.TurretZRotation, networkState2.TurretZRotation, t);
-					TankTurretPhysics.LocalTowerRotation = Mathf.Lerp(networkState.TurretYRotation, networkState2.TurretYRotation, t);
-					TankBodyPhysics.CurrentSpeed = Mathf.Lerp(networkState.CurrentSpeed, networkState2.CurrentSpeed, t);
-					TankBodyPhysics.CurrentRotationSpeed = Mathf.Lerp(networkState.CurrentRotationSpeed, networkState2.CurrentRotationSpeed, t);
+					transform.position = Vector3.Lerp(olderState.Position, newerState.Position, t);
+					transform.rotation = Quaternion.Slerp(olderState.Rotation, newerState.Rotation, t);
+					TankTurretPhysics.LocalTurretBaseRotation = Mathf.Lerp(olderState.TurretZRotation, newerState.TurretZRotation, t);
+					TankTurretPhysics.LocalTowerRotation = Mathf.Lerp(olderState.TurretYRotation, newerState.TurretYRotation, t);
+					TankBodyPhysics.CurrentSpeed = Mathf.Lerp(olderState.CurrentSpeed, newerState.CurrentSpeed, t);
+					TankBodyPhysics.CurrentRotationSpeed = Mathf.Lerp(olderState.CurrentRotationSpeed, newerState.CurrentRotationSpeed, t);
 					return;
 				}
 			}
 		}
 		else
 		{
-			base.transform.position = stateBuffer[0].Position;
-			base.transform.rotation = stateBuffer[0].Rotation;
+			transform.position = stateBuffer[0].Position;
+			transform.rotation = stateBuffer[0].Rotation;
 			TankTurretPhysics.LocalTurretBaseRotation = stateBuffer[0].TurretZRotation;
 			TankTurretPhysics.LocalTowerRotation = stateBuffer[0].TurretYRotation;
 			TankBodyPhysics.CurrentSpeed = stateBuffer[0].CurrentSpeed;
@@ -306,7 +303,7 @@ public class Tolkatel4: TankUnitAbstract
 	/// Shifts every entry one slot older and puts the new state at index 0, so index 0 is always
 	/// the newest; the oldest falls off once all 10 slots are full.
 	/// </summary>
-	internal void bufferState(Tolkatel4.networkState state)
+	internal void bufferState(networkState state)
 	{
 		for (int i = stateBuffer.Length - 1; i > 0; i--)
 		{
@@ -327,8 +324,8 @@ public class Tolkatel4: TankUnitAbstract
 			// Health is sent as a 16-bit short, so it must stay within -32768..32767 to arrive
 			// unchanged.
 			stream.SendNext((short)CurLivePoints);
-			stream.SendNext(base.transform.position);
-			stream.SendNext(base.transform.rotation);
+			stream.SendNext(transform.position);
+			stream.SendNext(transform.rotation);
 			stream.SendNext(TankTurretPhysics.LocalTowerRotation);
 			stream.SendNext(TankTurretPhysics.LocalTurretBaseRotation);
 			stream.SendNext(TankBodyPhysics.CurrentSpeed);
@@ -337,17 +334,17 @@ public class Tolkatel4: TankUnitAbstract
 			return;
 		}
 		CurLivePoints = (short)stream.ReceiveNext();
-		if (this.UseBuffers)
+		if (UseBuffers)
 		{
 			// C# evaluates arguments left to right, so the reads fill position, rotation, tower
 			// (TurretYRotation), turret base (TurretZRotation), speed and rotation speed in the
 			// order they were written.
-			this.bufferState(new Tolkatel4.networkState((Vector3)stream.ReceiveNext(), (Quaternion)stream.ReceiveNext(), info.timestamp, (float)stream.ReceiveNext(), (float)stream.ReceiveNext(), (float)stream.ReceiveNext(), (float)stream.ReceiveNext()));
+			bufferState(new networkState((Vector3)stream.ReceiveNext(), (Quaternion)stream.ReceiveNext(), info.timestamp, (float)stream.ReceiveNext(), (float)stream.ReceiveNext(), (float)stream.ReceiveNext(), (float)stream.ReceiveNext()));
 		}
 		else
 		{
-			base.transform.position = (Vector3)stream.ReceiveNext();
-			base.transform.rotation = (Quaternion)stream.ReceiveNext();
+			transform.position = (Vector3)stream.ReceiveNext();
+			transform.rotation = (Quaternion)stream.ReceiveNext();
 			TankTurretPhysics.LocalTowerRotation = (float)stream.ReceiveNext();
 			TankTurretPhysics.LocalTurretBaseRotation = (float)stream.ReceiveNext();
 			TankBodyPhysics.CurrentSpeed = (float)stream.ReceiveNext();
@@ -400,7 +397,7 @@ public class Tolkatel4: TankUnitAbstract
 			{
 				// Effects and sounds run only within 100 units of the main camera. Dust scales
 				// with the speed ratio, so half of MaxSpeed gives 7.5 to 25 x 0.5 = 12.5.
-				if (Vector3.Distance(MainCameraTransform.position, base.transform.position) <= 100f)
+				if (Vector3.Distance(MainCameraTransform.position, transform.position) <= 100f)
 				{
 					DustEmmiter.minEmission = TankBodyPhysics.CurrentSpeed / TankBodyPhysics.MaxSpeed * 15f;
 					DustEmmiter.maxEmission = TankBodyPhysics.CurrentSpeed / TankBodyPhysics.MaxSpeed * 25f;
@@ -411,7 +408,7 @@ public class Tolkatel4: TankUnitAbstract
 					DustEmmiter.maxEmission = 0f;
 				}
 			}
-			if (Vector3.Distance(MainCameraTransform.position, base.transform.position) <= 100f)
+			if (Vector3.Distance(MainCameraTransform.position, transform.position) <= 100f)
 			{
 				// The isPlaying flags keep Play from restarting a clip every frame; they must be
 				// cleared wherever a clip is stopped.
@@ -443,20 +440,20 @@ public class Tolkatel4: TankUnitAbstract
 				{
 					TankSounds.Idle.volume = Mathf.Lerp(TankSounds.Idle.volume, TankSounds.NeedIdleSoundVolume, TankSounds.IdleSoundVolumeLerpAmmount * deltaTime);
 				}
-				float num = TankBodyPhysics.CurrentSpeed / TankBodyPhysics.MaxSpeed;
-				float num2 = TankBodyPhysics.CurrentRotationSpeed / TankBodyPhysics.MaxRotationSpeed;
+				float speedRatio = TankBodyPhysics.CurrentSpeed / TankBodyPhysics.MaxSpeed;
+				float rotationSpeedRatio = TankBodyPhysics.CurrentRotationSpeed / TankBodyPhysics.MaxRotationSpeed;
 				// Speed ratios under 0.1 count as standing still for the engine sound.
-				if (Mathf.Abs(num) < 0.1f)
+				if (Mathf.Abs(speedRatio) < 0.1f)
 				{
-					num = 0f;
+					speedRatio = 0f;
 				}
-				if (Mathf.Abs(num2) < 0.1f)
+				if (Mathf.Abs(rotationSpeedRatio) < 0.1f)
 				{
-					num2 = 0f;
+					rotationSpeedRatio = 0f;
 				}
-				if (num == 0f)
+				if (speedRatio == 0f)
 				{
-					if (num2 == 0f)
+					if (rotationSpeedRatio == 0f)
 					{
 						TankSounds.NeedIdleSoundPitch = 0.3f;
 						TankSounds.NeedMoveSoundPitch = 0f;
@@ -466,7 +463,7 @@ public class Tolkatel4: TankUnitAbstract
 					else
 					{
 						TankSounds.NeedIdleSoundPitch = 0.3f;
-						TankSounds.NeedMoveSoundPitch = num2 / 2f;
+						TankSounds.NeedMoveSoundPitch = rotationSpeedRatio / 2f;
 						TankSounds.NeedIdleSoundVolume = 0.1f;
 						TankSounds.NeedMoveSoundVolume = 1f;
 					}
@@ -474,7 +471,7 @@ public class Tolkatel4: TankUnitAbstract
 				else
 				{
 					TankSounds.NeedIdleSoundPitch = 0.3f;
-					TankSounds.NeedMoveSoundPitch = num;
+					TankSounds.NeedMoveSoundPitch = speedRatio;
 					TankSounds.NeedIdleSoundVolume = 0.05f;
 					TankSounds.NeedMoveSoundVolume = 0.7f;
 				}
@@ -496,34 +493,34 @@ public class Tolkatel4: TankUnitAbstract
 				RightTrackRotation = Mathf.Repeat(RightTrackRotation + RightTrackRotSpeed * WheelsBaseSpeed * deltaTime * WheelsRotationSpeedMultimplicator + TankBodyPhysics.CurrentSpeed * WheelsBaseSpeed * deltaTime, 360f);
 				for (int i = 0; i < RightWheels.Length; i++)
 				{
-					TankWheelStruct tankTurretStruct = RightWheels[i];
+					TankWheelStruct wheel = RightWheels[i];
 					if (WheelRotationAxis == RotationAxis.X)
 					{
-						tankTurretStruct.Wheel.transform.localRotation = tankTurretStruct.StartOrientation * Quaternion.Euler(RightTrackRotation, 0f, 0f);
+						wheel.Wheel.transform.localRotation = wheel.StartOrientation * Quaternion.Euler(RightTrackRotation, 0f, 0f);
 					}
 					if (WheelRotationAxis == RotationAxis.Y)
 					{
-						tankTurretStruct.Wheel.transform.localRotation = tankTurretStruct.StartOrientation * Quaternion.Euler(0f, RightTrackRotation, 0f);
+						wheel.Wheel.transform.localRotation = wheel.StartOrientation * Quaternion.Euler(0f, RightTrackRotation, 0f);
 					}
 					if (WheelRotationAxis == RotationAxis.Z)
 					{
-						tankTurretStruct.Wheel.transform.localRotation = tankTurretStruct.StartOrientation * Quaternion.Euler(0f, 0f, RightTrackRotation);
+						wheel.Wheel.transform.localRotation = wheel.StartOrientation * Quaternion.Euler(0f, 0f, RightTrackRotation);
 					}
 				}
 				for (int j = 0; j < LeftWheels.Length; j++)
 				{
-					TankWheelStruct tankTurretStruct2 = LeftWheels[j];
+					TankWheelStruct wheel = LeftWheels[j];
 					if (WheelRotationAxis == RotationAxis.X)
 					{
-						tankTurretStruct2.Wheel.transform.localRotation = tankTurretStruct2.StartOrientation * Quaternion.Euler(LeftTrackRotation, 0f, 0f);
+						wheel.Wheel.transform.localRotation = wheel.StartOrientation * Quaternion.Euler(LeftTrackRotation, 0f, 0f);
 					}
 					if (WheelRotationAxis == RotationAxis.Y)
 					{
-						tankTurretStruct2.Wheel.transform.localRotation = tankTurretStruct2.StartOrientation * Quaternion.Euler(0f, LeftTrackRotation, 0f);
+						wheel.Wheel.transform.localRotation = wheel.StartOrientation * Quaternion.Euler(0f, LeftTrackRotation, 0f);
 					}
 					if (WheelRotationAxis == RotationAxis.Z)
 					{
-						tankTurretStruct2.Wheel.transform.localRotation = tankTurretStruct2.StartOrientation * Quaternion.Euler(0f, 0f, LeftTrackRotation);
+						wheel.Wheel.transform.localRotation = wheel.StartOrientation * Quaternion.Euler(0f, 0f, LeftTrackRotation);
 					}
 				}
 				if (RightHorizontalAxis != 0f)
@@ -639,44 +636,43 @@ public class Tolkatel4: TankUnitAbstract
 			{
 				if (CameraSigh)
 				{
-					Vector3 vector = this.mGameCam.WorldToViewportPoint(this.mGameCam.transform.position + this.mGameCam.transform.forward * 1000f);
-					RaycastHit raycastHit;
-					Vector3 a;
-					if (Physics.Raycast(this.mGameCam.transform.position, (this.mGameCam.transform.position + this.mGameCam.transform.forward * 1000f - this.mGameCam.transform.position).normalized, out raycastHit, 1000f, LayerMask))
+					Vector3 viewportPoint = mGameCam.WorldToViewportPoint(mGameCam.transform.position + mGameCam.transform.forward * 1000f);
+					RaycastHit hit;
+					Vector3 aimPoint;
+					if (Physics.Raycast(mGameCam.transform.position, (mGameCam.transform.position + mGameCam.transform.forward * 1000f - mGameCam.transform.position).normalized, out hit, 1000f, LayerMask))
 					{
 						// Hits closer than 10 units are ignored and the point 1000 units ahead of
 						// the camera is aimed at instead.
-						if (raycastHit.distance < 10f)
+						if (hit.distance < 10f)
 						{
-							a = this.mGameCam.transform.position + this.mGameCam.transform.forward * 1000f;
+							aimPoint = mGameCam.transform.position + mGameCam.transform.forward * 1000f;
 						}
 						else
 						{
-							a = raycastHit.point;
+							aimPoint = hit.point;
 						}
 					}
 					else
 					{
-						a = this.mGameCam.transform.position + this.mGameCam.transform.forward * 1000f;
+						aimPoint = mGameCam.transform.position + mGameCam.transform.forward * 1000f;
 					}
 					// The sign moves only while the point is in front of the camera and inside the
 					// viewport.
-					if (vector.z > 0f && vector.x > 0f && vector.x < 1f && vector.y > 0f && vector.y < 1f)
+					if (viewportPoint.z > 0f && viewportPoint.x > 0f && viewportPoint.x < 1f && viewportPoint.y > 0f && viewportPoint.y < 1f)
 					{
-						vector = this.mUICam.ViewportToWorldPoint(vector);
-						vector.z = 0f;
-						CameraSignInstance.transform.position = vector;
+						viewportPoint = mUICam.ViewportToWorldPoint(viewportPoint);
+						viewportPoint.z = 0f;
+						CameraSignInstance.transform.position = viewportPoint;
 					}
 					if (GlobalScript.GroundControlType == 1)
 					{
-						Transform transform = UnitWeapons[0].WeaponStartPoints[0];
-						Vector3 position = transform.position;
-						Vector3 normalized = (a - position).normalized;
+						Transform startPoint = UnitWeapons[0].WeaponStartPoints[0];
+						Vector3 aimDirection = (aimPoint - startPoint.position).normalized;
 						// Angles are measured in the turret's horizontal plane and the barrel's
 						// vertical plane toward the aim point.
-						float num = Utils.AngleBetweenToVectorsProjected(TankTurretPhysics.TurretOrientation.forward, normalized, TankTurretPhysics.TurretOrientation.up);
-						float num2 = Utils.AngleBetweenToVectorsProjected(transform.forward, normalized, transform.right);
-						if (Mathf.Abs(num) < 0.01f)
+						float towerAngle = Utils.AngleBetweenToVectorsProjected(TankTurretPhysics.TurretOrientation.forward, aimDirection, TankTurretPhysics.TurretOrientation.up);
+						float barrelAngle = Utils.AngleBetweenToVectorsProjected(startPoint.forward, aimDirection, startPoint.right);
+						if (Mathf.Abs(towerAngle) < 0.01f)
 						{
 							RightHorizontalAxis = 0f;
 						}
@@ -685,15 +681,15 @@ public class Tolkatel4: TankUnitAbstract
 							// Dividing by 5 gives full turn speed at 5 degrees of error or more.
 							// Example: 2 degrees gives 0.4. The sign is flipped because the
 							// rotation below subtracts the axis.
-							RightHorizontalAxis = Mathf.Clamp(-num / 5f, -1f, 1f);
+							RightHorizontalAxis = Mathf.Clamp(-towerAngle / 5f, -1f, 1f);
 						}
-						if (Mathf.Abs(num2) < 0.01f)
+						if (Mathf.Abs(barrelAngle) < 0.01f)
 						{
 							RightVericalAxis = 0f;
 						}
 						else
 						{
-							RightVericalAxis = Mathf.Clamp(-num2 / 5f, -1f, 1f);
+							RightVericalAxis = Mathf.Clamp(-barrelAngle / 5f, -1f, 1f);
 						}
 					}
 				}
@@ -704,7 +700,7 @@ public class Tolkatel4: TankUnitAbstract
 					{
 						// The clamp returns the limit value exactly, which the exact equality
 						// checks against Min/Max in the sound code depend on.
-						TankTurretPhysics.LocalTowerRotation = Tolkatel4.ClampAngle(TankTurretPhysics.LocalTowerRotation, TankTurretPhysics.MinTowerRotation, TankTurretPhysics.MaxTowerRotation);
+						TankTurretPhysics.LocalTowerRotation = ClampAngle(TankTurretPhysics.LocalTowerRotation, TankTurretPhysics.MinTowerRotation, TankTurretPhysics.MaxTowerRotation);
 					}
 				}
 				if (RightVericalAxis != 0f)
@@ -712,7 +708,7 @@ public class Tolkatel4: TankUnitAbstract
 					TankTurretPhysics.LocalTurretBaseRotation -= TankTurretPhysics.TurretBaseRotationSpeed * RightVericalAxis * deltaTime;
 					if (TankTurretPhysics.RestrictTurretBaseRotation)
 					{
-						TankTurretPhysics.LocalTurretBaseRotation = Tolkatel4.ClampAngle(TankTurretPhysics.LocalTurretBaseRotation, TankTurretPhysics.MinTurretBaseRotation, TankTurretPhysics.MaxTurretBaseRotation);
+						TankTurretPhysics.LocalTurretBaseRotation = ClampAngle(TankTurretPhysics.LocalTurretBaseRotation, TankTurretPhysics.MinTurretBaseRotation, TankTurretPhysics.MaxTurretBaseRotation);
 					}
 				}
 				TankBodyPhysics.curnormal = Quaternion.Slerp(TankBodyPhysics.curnormal, Quaternion.FromToRotation(Vector3.up, normal), deltaTime * (TankBodyPhysics.StaticNormalLerpAmmount + Mathf.Abs(TankBodyPhysics.CurrentSpeed) / TankBodyPhysics.MaxSpeed * TankBodyPhysics.DynamicNormalLerpAmmount));
@@ -720,20 +716,15 @@ public class Tolkatel4: TankUnitAbstract
 				{
 					// The cached text and value keep the NGUI label and bar from being rewritten
 					// unless the shown health changes.
-					if (this.LiveLabeltext != string.Concat(new object[]
-					{
-						CurLivePoints,
-						" / ",
-						MaxLivePoints
-					}))
+					if (LiveLabeltext != CurLivePoints + " / " + MaxLivePoints)
 					{
 						LiveLabel.text = CurLivePoints + " / " + MaxLivePoints;
-						this.LiveLabeltext = CurLivePoints + " / " + MaxLivePoints;
+						LiveLabeltext = CurLivePoints + " / " + MaxLivePoints;
 					}
-					if (this.LiveProgressBarvalue != (float)CurLivePoints / (float)MaxLivePoints)
+					if (LiveProgressBarvalue != CurLivePoints / MaxLivePoints)
 					{
-						LiveProgressBar.value = (float)CurLivePoints / (float)MaxLivePoints;
-						this.LiveProgressBarvalue = (float)CurLivePoints / (float)MaxLivePoints;
+						LiveProgressBar.value = CurLivePoints / MaxLivePoints;
+						LiveProgressBarvalue = CurLivePoints / MaxLivePoints;
 					}
 				}
 			}
@@ -766,11 +757,11 @@ public class Tolkatel4: TankUnitAbstract
 				RotaionLerpAmmount = TankBodyPhysics.RotationBreak * fdeltaTime;
 			}
 			TankBodyPhysics.CurrentRotationSpeed = Mathf.Lerp(TankBodyPhysics.CurrentRotationSpeed, LeftHorizontalAxis * TankBodyPhysics.MaxRotationSpeed, RotaionLerpAmmount);
-			height = T.terrainData.GetInterpolatedHeight((base.transform.position.x - T.transform.position.x) / T.terrainData.size.x, (base.transform.position.z - T.transform.position.z) / T.terrainData.size.z) + T.transform.position.y;
-			normal = T.terrainData.GetInterpolatedNormal((base.transform.position.x - T.transform.position.x) / T.terrainData.size.x, (base.transform.position.z - T.transform.position.z) / T.terrainData.size.z);
+			height = T.terrainData.GetInterpolatedHeight((transform.position.x - T.transform.position.x) / T.terrainData.size.x, (transform.position.z - T.transform.position.z) / T.terrainData.size.z) + T.transform.position.y;
+			normal = T.terrainData.GetInterpolatedNormal((transform.position.x - T.transform.position.x) / T.terrainData.size.x, (transform.position.z - T.transform.position.z) / T.terrainData.size.z);
 			// A positive CurrentSpeed moves along minus ForwardVector in the unit's current
 			// rotation.
-			NeedPosition = base.transform.position - base.transform.rotation * ForwardVector * fdeltaTime * TankBodyPhysics.CurrentSpeed;
+			NeedPosition = transform.position - transform.rotation * ForwardVector * fdeltaTime * TankBodyPhysics.CurrentSpeed;
 			// The yaw from before this step is stored with the history entry so a restore turns
 			// the unit back as well.
 			float axisYRot = TankBodyPhysics.AxisYRot;
@@ -794,8 +785,8 @@ public class Tolkatel4: TankUnitAbstract
 				}
 				TankBodyPhysics.LastPositionRotations.Add(new LastPositionRotation
 				{
-					LastPosition = base.transform.position,
-					LastRotation = base.transform.rotation,
+					LastPosition = transform.position,
+					LastRotation = transform.rotation,
 					LastYRot = axisYRot
 				});
 			}
@@ -803,8 +794,8 @@ public class Tolkatel4: TankUnitAbstract
 			{
 				OnCollisionStayed = false;
 			}
-			base.transform.position = NeedPosition;
-			base.transform.rotation = NeedRotation;
+			transform.position = NeedPosition;
+			transform.rotation = NeedRotation;
 		}
 	}
 	
