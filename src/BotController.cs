@@ -90,35 +90,35 @@ public class BotController : Photon.MonoBehaviour
 			if (this.RedPlayersList==null){
 				this.RedPlayersList = StartScript.LevelHelper.RedPlayers;
 				
-				Debug.Log(("Finding PlayerList"));
+				Debug.Log("Finding PlayerList");
 				return;
 			}
 			
 			if (this.BluePlayersList==null){
 				this.BluePlayersList = StartScript.LevelHelper.BluePlayers;
 				
-				Debug.Log(("Finding PlayerList"));
+				Debug.Log("Finding PlayerList");
 				return;
 			}
 			
 			
 			if (this.BotsManager==null){
 				BotsManager = GameObject.Find("LevelHelper").GetComponent<LevelHelper>();
-				Debug.Log(("Finding LevelHelper"));
+				Debug.Log("Finding LevelHelper");
 				return;
 			}
 			
 			if (this.RedBotsList==null){
 				this.RedBotsList = BotsManager.RedBots;
 				
-				Debug.Log(("Finding RedBotsList"));
+				Debug.Log("Finding RedBotsList");
 				return;
 			}
 			
 			if (this.BlueBotsList==null){
 				this.BlueBotsList = BotsManager.BlueBots;
 				
-				Debug.Log(("Finding BlueBotsList"));
+				Debug.Log("Finding BlueBotsList");
 				return;
 			}
 			

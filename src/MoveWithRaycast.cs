@@ -40,16 +40,16 @@ public class MoveWithRaycast : Photon.MonoBehaviour
 				if (enemyGame.IsLive) {
 					if (enemyGame.Team != Team)
 					{
-						int va = (int)UnityEngine.Random.Range(MinDamage, MaxDamage);
+						int damage = (int)UnityEngine.Random.Range(MinDamage, MaxDamage);
 						// Damage is capped at one above remaining life points, so with 40 points
 						// left a roll of 120 becomes 41.
-						if (va > (int)enemyGame.CurLivePoints) va = (int)enemyGame.CurLivePoints + 1;
+						if (damage > (int)enemyGame.CurLivePoints) damage = (int)enemyGame.CurLivePoints + 1;
 						
 						// The master client applies damage to scene objects directly, since it is
 						// the one that owns them.
 						if (enemyGame.photonView.isSceneView && PhotonNetwork.player.isMasterClient)
 						{
-						enemyGame.GetDamage (va,
+						enemyGame.GetDamage (damage,
 						    				 enemyGame.photonView.viewID, 
 							 				 enemyGame.photonView.isSceneView ? -1 : enemyGame.photonView.owner.ID, 
 							 				 PhotonView.Find(SenderUnitViewID).isSceneView ? -1 : photonView.owner.ID, 
@@ -61,7 +61,7 @@ public class MoveWithRaycast : Photon.MonoBehaviour
 						{
 						// Otherwise damage is applied locally and also sent by RPC to the target's
 						// owner, or to the master client for scene objects.
-						enemyGame.GetDamage (va,
+						enemyGame.GetDamage (damage,
 						    				 enemyGame.photonView.viewID, 
 							 				 enemyGame.photonView.isSceneView ? -1 : enemyGame.photonView.owner.ID, 
 							 				 PhotonView.Find(SenderUnitViewID).isSceneView ? -1 : photonView.owner.ID, 
@@ -73,7 +73,7 @@ public class MoveWithRaycast : Photon.MonoBehaviour
 					   	 						 enemyGame.photonView.isSceneView ? PhotonNetwork.masterClient : enemyGame.photonView.owner,
 						 						 new object[]
 													{
-														va,
+														damage,
 						    				 			enemyGame.photonView.viewID, 
 							 				 			enemyGame.photonView.isSceneView ? -1 : enemyGame.photonView.owner.ID, 
 							 				 			PhotonView.Find(SenderUnitViewID).isSceneView ? -1 : photonView.owner.ID, 

@@ -5,7 +5,7 @@ public static class Utils
 {
     public static Vector3 GetOrientation(Vector3 Input, Vector3 up, Vector3 right, Vector3 forward)
     {
-        Vector3 inputOrientation = ((Vector2)Vector3.zero);
+        Vector3 inputOrientation = Vector3.zero;
         inputOrientation.y = Vector3.Angle(Input, forward) * Mathf.Sign(Vector3.Dot(Input, right));
         inputOrientation.z = Vector3.Angle(Input, forward) * Mathf.Sign(Vector3.Dot(Input, up));
         inputOrientation.x = Vector3.Angle(Input, right) * Mathf.Sign(Vector3.Dot(Input, up));

@@ -16,13 +16,13 @@ public class Validation :  MonoBehaviour {
 		// Keeps only ASCII letters, digits and '|'. For example, "Ab c!" becomes "Abc", because
 		// spaces and other characters are dropped.
 		for (int i=0; i<chars.Length;i++){
-			if((chars[i]>=(int)'A')&&(chars[i]<=(int)'Z')){
+			if((chars[i]>='A')&&(chars[i]<='Z')){
 				value2.Add(chars[i]); 
-			}else if((chars[i]>=(int)'a')&&(chars[i]<=(int)'z')){
+			}else if((chars[i]>='a')&&(chars[i]<='z')){
 				value2.Add(chars[i]);
-			}else if((chars[i]>=(int)'0')&&(chars[i]<=(int)'9')){
+			}else if((chars[i]>='0')&&(chars[i]<='9')){
 				value2.Add(chars[i]); 
-			}else if((chars[i]==(int)'|')){
+			}else if((chars[i]=='|')){
 				value2.Add(chars[i]); 
 			}
 		}

@@ -137,7 +137,7 @@ public abstract class WeaponAbstract : Photon.MonoBehaviour
 			// Both divisions use floats, so a zero AmmoInClip or TimeBetweenClip gives NaN or
 			// infinity rather than an exception. Example: 7 of 14 rounds gives 0.5.
 			AmmoInClipSlider.value = (float)_CurAmmoInClip/(float)AmmoInClip;
-			ClipReloadSlider.value = (float)_CurTimeBeforeReload/(float)TimeBetweenClip;
+			ClipReloadSlider.value = _CurTimeBeforeReload/TimeBetweenClip;
 			
 			if(!UseCameraTarget)
 			{
