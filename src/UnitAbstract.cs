@@ -210,12 +210,12 @@ public abstract class UnitAbstract : Photon.MonoBehaviour
 			return;
 		}
 		PhotonView PhotonViewDamagedUnit = PhotonView.Find (DamagedUnitViewID);
-		PhotonPlayer CurPlayerID = PhotonNetwork.player;
+		PhotonPlayer CurPlayer = PhotonNetwork.player;
 		if(DamagedUnitViewID == photonView.viewID){
 			StartScript.UnitDestroyed(DestroyedUbitOwnerActorID,WeaponOwnerActorID, DestroyBy, DamagedUnitViewID, KillerUnitViewID, WeaponIndex);
 		
 		}
-		if (PhotonPlayer.Find (WeaponOwnerActorID) == CurPlayerID 
+		if (PhotonPlayer.Find (WeaponOwnerActorID) == CurPlayer 
 			&& DamagedUnitViewID == photonView.viewID 
 			&& !PhotonView.Find (KillerUnitViewID).gameObject.GetComponent<UnitAbstract> ().IsBot 
 			&& !PhotonView.Find (KillerUnitViewID).isSceneView) 
@@ -241,78 +241,78 @@ public abstract class UnitAbstract : Photon.MonoBehaviour
 
 		}
 		
-		string UnitOwnerTeam = "";					
-		string UnitOwnerTeam2 = "";
+		string UnitOwnerTeamColorOpenTag = "";					
+		string UnitOwnerTeamColorCloseTag = "";
 		string OwnerUnitName = "";
 
 		if (PhotonViewDamagedUnit.isSceneView || PhotonViewDamagedUnit.gameObject.GetComponent<UnitAbstract>().IsBot){	
-			UnitAbstract PhotonViewDamagedUnit2 = PhotonViewDamagedUnit.gameObject.GetComponent<UnitAbstract>();
-			if(PhotonViewDamagedUnit2) {	
-				OwnerUnitName = PhotonViewDamagedUnit2.UnitName;
-				if (PhotonViewDamagedUnit2.Team == 0){
-					UnitOwnerTeam = "[bd5151]";
-					UnitOwnerTeam2= "[-]";
+			UnitAbstract DamagedUnit = PhotonViewDamagedUnit.gameObject.GetComponent<UnitAbstract>();
+			if(DamagedUnit) {	
+				OwnerUnitName = DamagedUnit.UnitName;
+				if (DamagedUnit.Team == 0){
+					UnitOwnerTeamColorOpenTag = "[bd5151]";
+					UnitOwnerTeamColorCloseTag= "[-]";
 				}
-				else if(PhotonViewDamagedUnit2.Team == 1){
-					UnitOwnerTeam = "[308BF4]";
-					UnitOwnerTeam2= "[-]";
+				else if(DamagedUnit.Team == 1){
+					UnitOwnerTeamColorOpenTag = "[308BF4]";
+					UnitOwnerTeamColorCloseTag= "[-]";
 				}
 			}
 			
 		} else
 		{	
-			PhotonPlayer PhotonViewDamagedUnit3 = PhotonPlayer.Find(DestroyedUbitOwnerActorID);
-			if((byte)PhotonViewDamagedUnit3.customProperties["Team"]==0) {
+			PhotonPlayer DamagedUnitOwner = PhotonPlayer.Find(DestroyedUbitOwnerActorID);
+			if((byte)DamagedUnitOwner.customProperties["Team"]==0) {
 				
 				
-				UnitOwnerTeam = "[bd5151]";
-				UnitOwnerTeam2= "[-]";
+				UnitOwnerTeamColorOpenTag = "[bd5151]";
+				UnitOwnerTeamColorCloseTag= "[-]";
 			}
-			else if((byte)PhotonViewDamagedUnit3.customProperties["Team"]==1){
+			else if((byte)DamagedUnitOwner.customProperties["Team"]==1){
 				
-				UnitOwnerTeam = "[308BF4]";
-				UnitOwnerTeam2= "[-]";
+				UnitOwnerTeamColorOpenTag = "[308BF4]";
+				UnitOwnerTeamColorCloseTag= "[-]";
 			}
 			
-			OwnerUnitName = PhotonViewDamagedUnit3.name;	
+			OwnerUnitName = DamagedUnitOwner.name;	
 		}
 
 		PhotonView PhotonViewKillerUnit = PhotonView.Find(KillerUnitViewID);
-		string KillerOwnerTeamString = "";
-		string KillerOwnerTeamString2 = "";
+		string KillerOwnerTeamColorOpenTag = "";
+		string KillerOwnerTeamColorCloseTag = "";
 		string KillerOwnerName = "";
 
 		if (PhotonViewKillerUnit != null && (PhotonViewKillerUnit.isSceneView || PhotonViewKillerUnit.gameObject.GetComponent<UnitAbstract>().IsBot)){
-			UnitAbstract PhotonViewKillerUnit2 = PhotonViewKillerUnit.gameObject.GetComponent<UnitAbstract>();
-			if(PhotonViewKillerUnit2){
-				KillerOwnerName = PhotonViewKillerUnit2.UnitName;
-				if (PhotonViewKillerUnit2.Team == 0) {
-					KillerOwnerTeamString= "[bd5151]";
-					KillerOwnerTeamString2= "[-]";
+			UnitAbstract KillerUnit = PhotonViewKillerUnit.gameObject.GetComponent<UnitAbstract>();
+			if(KillerUnit){
+				KillerOwnerName = KillerUnit.UnitName;
+				if (KillerUnit.Team == 0) {
+					KillerOwnerTeamColorOpenTag= "[bd5151]";
+					KillerOwnerTeamColorCloseTag= "[-]";
 				}
-				else if(PhotonViewKillerUnit2.Team == 1) { 
-					KillerOwnerTeamString= "[308BF4]";
-					KillerOwnerTeamString2= "[-]";
+				else if(KillerUnit.Team == 1) { 
+					KillerOwnerTeamColorOpenTag= "[308BF4]";
+					KillerOwnerTeamColorCloseTag= "[-]";
 				}
 			}
 			
 		} else if (PhotonPlayer.Find(WeaponOwnerActorID) != null) {
-			PhotonPlayer PhotonViewKillerUnit3 = PhotonPlayer.Find(WeaponOwnerActorID);
+			PhotonPlayer KillerUnitOwner = PhotonPlayer.Find(WeaponOwnerActorID);
 			
-			if((byte)PhotonViewKillerUnit3.customProperties["Team"]==0){		
-				KillerOwnerTeamString= "[bd5151]";
-				KillerOwnerTeamString2= "[-]";
+			if((byte)KillerUnitOwner.customProperties["Team"]==0){		
+				KillerOwnerTeamColorOpenTag= "[bd5151]";
+				KillerOwnerTeamColorCloseTag= "[-]";
 			}
-			else if((byte)PhotonViewKillerUnit3.customProperties["Team"]==1) {
+			else if((byte)KillerUnitOwner.customProperties["Team"]==1) {
 				
-				KillerOwnerTeamString= "[308BF4]";
-				KillerOwnerTeamString2= "[-]";
+				KillerOwnerTeamColorOpenTag= "[308BF4]";
+				KillerOwnerTeamColorCloseTag= "[-]";
 			}
-			KillerOwnerName = PhotonViewKillerUnit3.name;	
+			KillerOwnerName = KillerUnitOwner.name;	
 		}
 		
 		
-		this.StartScript.StatusLinesStack.Push(KillerOwnerTeamString+KillerOwnerName+KillerOwnerTeamString2+" "+Localize.Locales["destroy"]+" "+UnitOwnerTeam+OwnerUnitName+UnitOwnerTeam2);
+		this.StartScript.StatusLinesStack.Push(KillerOwnerTeamColorOpenTag+KillerOwnerName+KillerOwnerTeamColorCloseTag+" "+Localize.Locales["destroy"]+" "+UnitOwnerTeamColorOpenTag+OwnerUnitName+UnitOwnerTeamColorCloseTag);
 		
 		
 		if(DamagedUnitViewID == photonView.viewID) this.DeadAction();
