@@ -143,11 +143,11 @@ public class StaticTolkatel : TankUnitAbstract
             transform.position = (Vector3)stream.ReceiveNext();
             transform.rotation = (Quaternion)stream.ReceiveNext();
 
-            var t = (int)stream.ReceiveNext();
+            var receivedTeam = (int)stream.ReceiveNext();
             // The bot list is rebuilt only when the team actually changes, not on every update.
-            if (Team != t)
+            if (Team != receivedTeam)
             {
-                Team = t;
+                Team = receivedTeam;
                 ChecknAddtoBotsList();
             }
         }

@@ -20,8 +20,7 @@ public static class Utils
         // Mathf.Sign returns 1 for zero, so results of 0 and 180 stay positive. Example: from
         // (1,0,0), to (0,0,1), normal up gives left (0,0,-1), so the result is -90.
         float sign = Mathf.Sign(Vector3.Dot(to.normalized, left));
-        float angle = sign * unsignedAngle;
-        return angle;
+        return sign * unsignedAngle;
     }
 
     public static float AngleBetweenToVectorsProjected(Vector3 from, Vector3 to, Vector3 normal)
@@ -33,7 +32,6 @@ public static class Utils
         Vector3 left = Vector3.Cross(normal.normalized, projectedFrom);
         float unsignedAngle = Vector3.Angle(projectedTo.normalized, projectedFrom.normalized);
         float sign = Mathf.Sign(Vector3.Dot(projectedTo.normalized, left));
-        float angle = sign * unsignedAngle;
-        return angle;
+        return sign * unsignedAngle;
     }
 }
